@@ -1,0 +1,45 @@
+using ACE.ViewModels;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ACE.Views
+{
+    /// <summary>
+    /// Interaction logic for FriendsListTab.xaml
+    /// </summary>
+    public partial class FriendsListTab : UserControl
+    {
+        FriendCollection _fcl;
+        ICollectionView _fclView;
+
+        public FriendsListTab()
+        {
+            InitializeComponent();
+            _fcl = ApplicationManager.Instance.FriendFeed;
+            _fclView = _fcl.FriendCollectionView;
+            this.DataContext = _fcl;
+            FriendTileList.ItemsSource = _fclView;
+            _fcl.CollectionChanged += (s, e) =>
+            {
+                // The tab collapses when the friend collection empties and reappears once it has
+                // items. The check runs only on a change, so an empty list at start-up keeps the
+                // default visibility.
+                Visibility = _fcl.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
+            };
+            FriendTileList.SelectionChanged += FriendList_SelectionChanged;
+        }
+
+        public void SetSearchFilter(string text)
+        {
+            // Filtering is done by the collection, so the view bound to the list updates itself.
+            _fcl.FilterString = text;
+        }
+
+        private void FriendList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Clearing selection keeps friend tiles from staying highlighted.
+            FriendTileList.UnselectAll();
+        }
+    }
+}

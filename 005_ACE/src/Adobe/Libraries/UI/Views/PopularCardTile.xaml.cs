@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using Adobe.Libraries.UI.ViewModels;
+using Adobe.Libraries.UI.Views.Popup;
+
+namespace Adobe.Libraries.UI.Views
+{
+    public partial class PopularCardTile : DiscoverGameTile
+    {
+        /// <summary>
+        /// Hover flip between front and back is handled by the base tile's handlers.
+        /// </summary>
+        public PopularCardTile()
+        {
+            InitializeComponent();
+        }
+    }
+}

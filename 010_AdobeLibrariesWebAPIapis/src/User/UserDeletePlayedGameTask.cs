@@ -1,0 +1,38 @@
+using RestSharp;
+using System;
+using System.Net;
+
+namespace Adobe.Libraries.WebAPI.apis.User
+{
+    public class UserDeletePlayedGameTask : Task<Object>
+    {
+        public UserDeletePlayedGameTask
+        (
+            string token,
+            string userid,
+            string gameid,
+            bool retryIfServerUnreachable = false, 
+            double retryDurationInSeconds = 2 * 60 
+		)
+            : base( retryIfServerUnreachable, retryDurationInSeconds, 1 )
+        {
+            _request.Resource = APIResources.UserDeletePlayedGame;
+            _request.Method = Method.POST;
+
+            // Like the bookmark deletion, the handler receives null on success.
+            _request.AddParameter( "token", token );
+            _request.AddParameter( "userid", userid );
+            _request.AddParameter( "gameid", gameid );
+        }
+
+        protected override void OnComplete( IRestResponse response )
+        {
+            base.OnComplete( response );
+
+            if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
+            {
+                _successHandler.Invoke( null );
+            }
+        }
+    }
+}

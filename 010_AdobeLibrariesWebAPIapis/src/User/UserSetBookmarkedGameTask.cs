@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Net;
+using RestSharp;
+using System.Collections.Generic;
+using Adobe.Libraries.WebAPI.response;
+using Adobe.Libraries.WebModel;
+
+namespace Adobe.Libraries.WebAPI.apis.User
+{
+    /// <summary>
+    /// Bookmarks a game for the user and returns the bookmark with any badges and score.
+    /// </summary>
+    public class UserSetBookmarkedGameTask : Task<UserSetBookmarkedGameResponse>
+    {
+        public UserSetBookmarkedGameTask(string token, string userid, string gameid, bool retryIfServerUnreachable = false, double retryDurationInSeconds = 120.0)
+
+            : base(retryIfServerUnreachable, retryDurationInSeconds)
+        {
+            _request.Resource = "user/setBookmarkedGame//";
+            _request.Method = Method.POST;
+            _request.AddParameter("token", token);
+            _request.AddParameter("userid", userid);
+            _request.AddParameter("gameid", gameid);
+        }
+
+        protected override void OnComplete(IRestResponse response)
+        {
+            base.OnComplete(response);
+            if (response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK)
+            {
+                // The body is parsed only when a handler is set, so with no handler a bad body
+                // cannot throw here.
+                if (_successHandler != null)
+                {
+                    // Succesfull response received -> Parse response
+                    Dictionary<String, Object> jsonDictionary = new ResponseParser().Parse(new StringReader(response.Content));
+
+                    UserSetBookmarkedGameResponse parsedResponse = new UserSetBookmarkedGameResponse();
+                    parsedResponse.Bookmark = jsonDictionary["bookmarked"] as BookmarkInfo;
+                    parsedResponse.Badges = jsonDictionary["badges"] as List<BadgeInfo>;
+                    // The direct cast throws if "score" is missing or not a boxed int.
+                    parsedResponse.Score = (int)jsonDictionary["score"];
+
+                    _successHandler(parsedResponse);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Timers;
+using System.Collections.Generic;
+
+namespace com.bravavo
+{
+    /// <summary>
+    /// Timer ids are 1-based slot indices: slot i in intervalList and intervalHandlerList is handed
+    /// out as id i+1, and a cleared slot (null) is reused by the next setInterval.
+    /// </summary>
+    public class AppMeasurement_SetInterval
+    {
+
+        private class DispatcherTimer : Timer
+        {
+        };
+        private static List<object> intervalList = new List<object>();
+        private static List<object> intervalHandlerList = new List<object>();
+
+	    public static int setInterval(EventHandler handler, int intervalTime) 
+        {
+            AppMeasurement_SetInterval.DispatcherTimer timer;
+            int retLen = 0;
+
+		    timer = new AppMeasurement_SetInterval.DispatcherTimer();
+            // The wrapper is kept in intervalHandlerList so clearInterval can unsubscribe this
+            // exact delegate instance from Elapsed.
+            ElapsedEventHandler convHandler = new ElapsedEventHandler( handler.Invoke );
+
+            timer.Interval = (double)intervalTime;
+            timer.Elapsed += convHandler ;
+            timer.Enabled = true;
+            retLen = 0;
+
+            for(retLen=0;retLen<intervalList.Count;retLen++)
+            {
+			    // First free slot wins, so ids stay small: clearing id 2 of three makes the next
+			    // call return 2.
+			    if(intervalList[retLen] == null)
+                {
+				    intervalList[retLen] = timer;
+				    intervalHandlerList[retLen] = convHandler;
+				    return retLen+1;
+			    }
+		    }
+
+		    intervalList.Add(timer);
+		    intervalHandlerList.Add(convHandler);
+
+		    return retLen+1;
+	    }
+
+	    public static void clearInterval(int intervalNum) {
+		    // Converts the 1-based id back to a list index; an id of 0 or one never issued indexes
+		    // outside the list.
+		    intervalNum--;
+		    if(intervalList[intervalNum] != null) {
+                AppMeasurement_SetInterval.DispatcherTimer tempTimer = (AppMeasurement_SetInterval.DispatcherTimer)intervalList[intervalNum];
+                ElapsedEventHandler tempHandler = (ElapsedEventHandler)intervalHandlerList[intervalNum];
+
+			    // Slots are nulled before the timer is stopped, so clearing the same id twice does
+			    // nothing.
+			    intervalHandlerList[intervalNum] = null;
+			    intervalList[intervalNum] = null;
+
+                tempTimer.Enabled = false;
+                tempTimer.Elapsed -= tempHandler;
+		    }
+	    }
+    }
+}
