@@ -28,6 +28,7 @@ namespace Adobe.Libraries.WebAPI
             {
                 return _apiEndPoint; 
             }
+            set { _apiEndPoint = value; }
         }
 
         public static void ConfigureEnvironment(string _environment)
