@@ -169,6 +169,42 @@ namespace Adobe.Libraries.UI.Localization {
             }
         }
         
+        public static string CreditsEarnString {
+            get {
+                return ResourceManager.GetString("CreditsEarnString", resourceCulture);
+            }
+        }
+        
+        public static string CreditsInviteString {
+            get {
+                return ResourceManager.GetString("CreditsInviteString", resourceCulture);
+            }
+        }
+        
+        public static string CreditsKeyword {
+            get {
+                return ResourceManager.GetString("CreditsKeyword", resourceCulture);
+            }
+        }
+        
+        public static string CreditsRatingString {
+            get {
+                return ResourceManager.GetString("CreditsRatingString", resourceCulture);
+            }
+        }
+        
+        public static string CreditsReviewString {
+            get {
+                return ResourceManager.GetString("CreditsReviewString", resourceCulture);
+            }
+        }
+        
+        public static string CreditsSharingString {
+            get {
+                return ResourceManager.GetString("CreditsSharingString", resourceCulture);
+            }
+        }
+        
         public static string DaySuffix1 {
             get {
                 return ResourceManager.GetString("DaySuffix1", resourceCulture);
@@ -385,6 +421,12 @@ namespace Adobe.Libraries.UI.Localization {
             }
         }
         
+        public static string GameGenreFun {
+            get {
+                return ResourceManager.GetString("GameGenreFun", resourceCulture);
+            }
+        }
+        
         public static string GameGenrePuzzle {
             get {
                 return ResourceManager.GetString("GameGenrePuzzle", resourceCulture);
@@ -493,6 +535,24 @@ namespace Adobe.Libraries.UI.Localization {
             }
         }
         
+        public static string InviteFacebookFriendCreditEarnString {
+            get {
+                return ResourceManager.GetString("InviteFacebookFriendCreditEarnString", resourceCulture);
+            }
+        }
+        
+        public static string InviteFriendsStrings {
+            get {
+                return ResourceManager.GetString("InviteFriendsStrings", resourceCulture);
+            }
+        }
+        
+        public static string InviteFriendString {
+            get {
+                return ResourceManager.GetString("InviteFriendString", resourceCulture);
+            }
+        }
+        
         public static string InviteString {
             get {
                 return ResourceManager.GetString("InviteString", resourceCulture);
@@ -502,6 +562,12 @@ namespace Adobe.Libraries.UI.Localization {
         public static string IsKeyword {
             get {
                 return ResourceManager.GetString("IsKeyword", resourceCulture);
+            }
+        }
+        
+        public static string JustNowKeyword {
+            get {
+                return ResourceManager.GetString("JustNowKeyword", resourceCulture);
             }
         }
         
@@ -991,6 +1057,18 @@ namespace Adobe.Libraries.UI.Localization {
             }
         }
         
+        public static string SearchFriendString {
+            get {
+                return ResourceManager.GetString("SearchFriendString", resourceCulture);
+            }
+        }
+        
+        public static string SearchGameString {
+            get {
+                return ResourceManager.GetString("SearchGameString", resourceCulture);
+            }
+        }
+        
         public static string ServerError {
             get {
                 return ResourceManager.GetString("ServerError", resourceCulture);
@@ -1036,6 +1114,24 @@ namespace Adobe.Libraries.UI.Localization {
         public static string SettingsTabTitleString {
             get {
                 return ResourceManager.GetString("SettingsTabTitleString", resourceCulture);
+            }
+        }
+        
+        public static string ShareBadgeFacebookCaption {
+            get {
+                return ResourceManager.GetString("ShareBadgeFacebookCaption", resourceCulture);
+            }
+        }
+        
+        public static string ShareBadgeFacebookDescription {
+            get {
+                return ResourceManager.GetString("ShareBadgeFacebookDescription", resourceCulture);
+            }
+        }
+        
+        public static string ShareBadgeOnFacebook {
+            get {
+                return ResourceManager.GetString("ShareBadgeOnFacebook", resourceCulture);
             }
         }
         
@@ -1108,6 +1204,12 @@ namespace Adobe.Libraries.UI.Localization {
         public static string SystemTrayNotificationRestore {
             get {
                 return ResourceManager.GetString("SystemTrayNotificationRestore", resourceCulture);
+            }
+        }
+        
+        public static string ToastNotificationLoggedOutUser {
+            get {
+                return ResourceManager.GetString("ToastNotificationLoggedOutUser", resourceCulture);
             }
         }
         
