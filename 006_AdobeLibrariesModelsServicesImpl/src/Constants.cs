@@ -18,4 +18,26 @@ namespace Adobe.Libraries.Models.Services.Impl
         public const string RedirectURIForGames = "http://www.gamepublisher.example";
         public const string PlaypanelProductPageLink = "http://www.gamepublisher.example/products/playpanel.html";
     }
+
+    /// <summary>
+    /// How the user signed in: Adobe ID or trial mode ("FB" sessions are compared as strings).
+    /// </summary>
+    public enum SessionType
+    {
+        AI,
+        TM
+    }
+
+    public enum AppAvailableUpdateState
+    {
+        Pending,
+        Downloaded,
+        Deployed
+    }
+
+    public enum AppUpdateReasonEnum
+    {
+        Minimized,
+        Startup
+    }
 }

@@ -8,7 +8,6 @@ using Facebook;
 using Adobe.Libraries.WebAPI.apis;
 using Adobe.Libraries.WebAPI.response;
 using Adobe.Libraries.UI.Localization;
-using Adobe.Libraries.Models.Services.Impl.CacheStore;
 
 using Adobe.Libraries.WebModel;
 using Adobe.Libraries.UI.Models;
@@ -47,7 +46,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                     return;
                 }
 
-                (new User.UserGetSessionInfoTask(AuthInfo.Instance.Token, AuthInfo.Instance.UserID)).Execute(sessionInfoItem =>
+                (new Adobe.Libraries.WebAPI.apis.User.UserGetSessionInfoTask(AuthInfo.Instance.Token, AuthInfo.Instance.UserID)).Execute(sessionInfoItem =>
                 {
                     // The returned session type is stored so the next fetch can take the TM/AI
                     // early return without calling the server.
@@ -168,7 +167,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             // saw. A failed or closed dialog leaves it false and nothing is sent.
             if (_windowService.GetStatus())
             {
-                new User.UserInviteComplete(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, InvitedFriendIds).Execute(inviteFriendResponse =>
+                new Adobe.Libraries.WebAPI.apis.User.UserInviteComplete(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, InvitedFriendIds).Execute(inviteFriendResponse =>
                 {
                     // Badges take priority over the credit banner, so only one of the two is
                     // shown. Badges must be non-null whenever a response comes back.
@@ -202,7 +201,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             _windowService.ShowWindow();
             if (_windowService.GetStatus())
             {
-                new User.UserInviteComplete(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, InvitedFriendIds).Execute(inviteFriendsResponse =>
+                new Adobe.Libraries.WebAPI.apis.User.UserInviteComplete(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, InvitedFriendIds).Execute(inviteFriendsResponse =>
                 {
                     if (inviteFriendsResponse!=null && inviteFriendsResponse.Badges.Count > 0 )
                     {
@@ -257,7 +256,7 @@ namespace Adobe.Libraries.Models.Services.Impl
         public void getPinnedGames(FriendItem item)
         {
             List<GameItem> pinnedGames = new List<GameItem>();
-            new User.UserGetProfileTask(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, item.FbId).Execute(friendProfile =>
+            new Adobe.Libraries.WebAPI.apis.User.UserGetProfileTask(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, item.FbId).Execute(friendProfile =>
             {
                 if (friendProfile != null)
                 {

@@ -21,7 +21,6 @@ using Adobe.Libraries.UI.Localization;
 // WebModel
 using Adobe.Libraries.WebModel;
 
-using Adobe.Libraries.UI.Utilities;
 using System.Windows.Media.Effects;
 using System.Linq;
 using Adobe.Libraries.WebAPI.apis.User;

@@ -32,6 +32,29 @@ namespace Adobe.Libraries.WebAPI.apis.User
             _request.AddParameter("platform", "default");
         }
 
+        /// <summary>
+        /// The signed-out query: games of the given types (for example featured and hot) in a
+        /// genre, without a token or user id.
+        /// </summary>
+        public UserGetGamesTask(string categoryIDList, string orderBy, string types, string Genre, bool WebGLRestriction, int numMinutesBack, int numItems, bool retryIfServerUnreachable = false, double retryDurationInSeconds = 120.0, int numRetries = 5)
+
+            : base(retryIfServerUnreachable, retryDurationInSeconds, numRetries)
+        {
+            _request.Resource = "user/getGames//";
+            _request.Method = Method.GET;
+            _request.AddParameter("token", "");
+            _request.AddParameter("userid", "");
+            _request.AddParameter("categoryIDList", categoryIDList);
+            _request.AddParameter("orderBy", orderBy);
+            _request.AddParameter("types", types);
+            _request.AddParameter("genre", Genre);
+            _request.AddParameter("webGLRestriction", WebGLRestriction);
+            _request.AddParameter("numMinutesBack", numMinutesBack);
+            _request.AddParameter("numItems", numItems);
+            _request.AddParameter("locale", Strings.Culture.Name);
+            _request.AddParameter("platform", "default");
+        }
+
         protected override void OnComplete(IRestResponse response)
         {
             base.OnComplete(response);
