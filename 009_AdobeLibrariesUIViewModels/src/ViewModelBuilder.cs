@@ -40,14 +40,14 @@ namespace Adobe.Libraries.UI.ViewModels
             this.MainPanel = new MainWindowVM(
                 userService: this.UserService,
                 userGamesManager: this.UserGamesManager,
-                appUtilityService: this.appUtilityServices,
-                commentsMgr: this.CommentsManager,
+                AppUtilityService: this.appUtilityServices,
+                commentsManager: this.CommentsManager,
                 appPropertyService: this.appPropertyService,
-                asyncSocketServer: this.AsyncSocketServer,
+                socketServer: this.AsyncSocketServer,
                 messageBarService: MessageBarService.Instance,
                 newBadgesService: this.NewBadgesService,
-                searchManager: this.SearchService,
-                viewmodelMap: viewModelMap);
+                searchService: this.SearchService,
+                viewModelMap: viewModelMap);
 
             //Attempt to auto login only if window is initialized successfully
             if (appUtilityServices.GetAppInfo())

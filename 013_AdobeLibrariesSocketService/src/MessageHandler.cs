@@ -1,10 +1,9 @@
 using System;
 
-using ACE.Utils;
 
 using System.Net.Sockets;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// Assembles a message that may arrive over several receive operations into one array of the

@@ -1,6 +1,6 @@
 using System;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     // Represents a CAL token for an accept operation.
     class AcceptOpUserToken

@@ -1,4 +1,4 @@
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// One report from a Flash game. AddGame acts only when type is "manual-add" or "auto-add".

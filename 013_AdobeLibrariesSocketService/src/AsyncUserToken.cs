@@ -1,6 +1,6 @@
 using System.Net.Sockets;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     // This class is used for the user token that the server
     // will set on a SocketAsyncEventArgs object.   

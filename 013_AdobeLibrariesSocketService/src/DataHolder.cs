@@ -1,10 +1,10 @@
 using System.Net;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     // This class is used for transferring received data 
     // to a thread where the data can be processed.
-    class DataHolder
+    public class DataHolder
     {
         // Holds the main info for what was received by the socket.
         internal byte[] dataMessageReceived;

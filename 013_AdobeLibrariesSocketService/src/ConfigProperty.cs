@@ -1,6 +1,5 @@
-using ACE.ViewModels.core;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// Keys for socket server settings; PORT and SECRET are the only keys.

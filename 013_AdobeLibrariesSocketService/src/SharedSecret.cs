@@ -1,10 +1,7 @@
 using System;
 
-using ACE.ViewModels;
-using ACE.Core.webapis;
-using ACE.Core.webapis.apis;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     class SharedSecret
     {

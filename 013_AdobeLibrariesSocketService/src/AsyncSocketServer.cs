@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// Implements the connection logic for the socket server.  
     /// </summary>
-    class AsyncSocketServer
+    public class AsyncSocketServer
     {
         private Server serverObj;
 
@@ -65,23 +65,7 @@ namespace ACE.Core.SocketServer
             // The secret stays null until Start succeeds.
             FlashSecret = null;
 
-            // The server runs only while a session is started and is stopped when the session
-            // ends.
-            SessionManager.Instance.StatusChanged += new SessionManager.StatusChangedHandler(SessionStatusChanged);
-
             testWriter = new TestFileWriter();
-        }
-
-        private void SessionStatusChanged(object sender, StatusChangedEventArgs e)
-        {
-            if (e.Code == SessionManager.StatusCode.Started)
-            {
-               Start();
-            }
-            else if (e.Code == SessionManager.StatusCode.Ended)
-            {
-                Stop();
-            }
         }
 
         #region program variables

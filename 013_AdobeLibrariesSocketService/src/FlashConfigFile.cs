@@ -1,14 +1,14 @@
 using System;
 using System.IO;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// A utility class that handles the flash configuration file
     /// that contains PlaypanelPort and PlaypanelSecret
     /// properties. Why .cfg? TrustManager only reads *.cfg files.
     /// </summary>
-    internal class FlashConfigFile
+    public class FlashConfigFile
     {
         #region Properties
         /// <summary>

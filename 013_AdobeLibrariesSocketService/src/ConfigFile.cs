@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// Convenience class for handling text file configs.

@@ -1,11 +1,10 @@
 using System.Linq;
 using System.Text;
-using ACE.Utils;
 using System.Net.Sockets;
 
 
 
-namespace ACE.Core.SocketServer
+namespace Adobe.Libraries.SocketService
 {
     class OutgoingDataPreparer
     {
