@@ -7,9 +7,7 @@ using System.Configuration;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using Adobe.Libraries.UI.Views;
-using Adobe.Libraries.UI.Router;
 using Adobe.Libraries.Models.Services.Impl;
-using Adobe.Libraries.Models.Contracts;
 using Adobe.Libraries.UI.ViewModels;
 using Adobe.Libraries.UI.Framework;
 
@@ -73,7 +71,7 @@ namespace ACE
                     var guidClient = Guid.NewGuid();
                     // The id is 32 hex digits from the GUID followed by 40 hex digits of the
                     // address hash, 72 characters in all.
-                    Properties.Settings.Default["ClientID"] = string.Format("{0}{1}", guidClient.ToString().Replace("-", string.Empty), GetMacAddressHash());
+                    Properties.Settings.Default["clientID"] = string.Format("{0}{1}", guidClient.ToString().Replace("-", string.Empty), GetMacAddressHash());
                     Properties.Settings.Default.Save();
                     appPropertyService.IsFirstLaunch = true;
                     appUtilityServices.firstLaunchTracking();

@@ -3,9 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
 using Adobe.Libraries.UI.Shared;
-using Adobe.Libraries.Models.Contracts;
 using Adobe.Libraries.UI.ViewModels;
-using Adobe.Libraries.UI.Views.Components;
 using Adobe.Libraries.UI.Views;
 
 namespace Adobe.Libraries.UI.Views

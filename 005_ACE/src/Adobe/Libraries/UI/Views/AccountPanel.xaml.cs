@@ -1,7 +1,6 @@
 using Adobe.Libraries.UI.Framework;
 using Adobe.Libraries.UI.Shared;
 using Adobe.Libraries.UI.ViewModels;
-using Adobe.Libraries.UI.Views.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

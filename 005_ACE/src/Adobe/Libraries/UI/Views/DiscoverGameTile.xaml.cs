@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Ink;
 using System.Windows.Media.Effects;
 using Adobe.Libraries.UI.ViewModels;
-using Adobe.Libraries.UI.Views.Components;
 using Adobe.Libraries.UI.Shared;
 using Adobe.Libraries.Models.Services;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Adobe.Libraries.UI.ViewModels;
-using Adobe.Libraries.UI.Views.Popup;
 
 namespace Adobe.Libraries.UI.Views
 {

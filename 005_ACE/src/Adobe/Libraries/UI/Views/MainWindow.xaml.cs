@@ -7,10 +7,9 @@ using System.Windows;
 using Adobe.Libraries.UI.Localization;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Adobe.Libraries.UI.Views.Common;
 using System.ComponentModel;
 using System.Windows.Interop;
-using Microsoft.Windows.Shell;
+using System.Windows.Shell;
 using System.Windows.Media;
 using System.Runtime.InteropServices;
 

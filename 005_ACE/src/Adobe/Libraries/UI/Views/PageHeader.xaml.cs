@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Adobe.Libraries.UI.Shared;
-using Adobe.Libraries.UI.Models.ClientModel;
 using Adobe.Libraries.UI.ViewModels;
 
 namespace Adobe.Libraries.UI.Views

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Adobe.Libraries.UI.ViewModels;
-using Adobe.Libraries.UI.Views.Popup;
 
 namespace Adobe.Libraries.UI.Views
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Adobe.Libraries.UI.Controls;
 using Adobe.Libraries.UI.ViewModels;
 using Adobe.Libraries.UI.Models;
 using Adobe.Libraries.UI.Localization;

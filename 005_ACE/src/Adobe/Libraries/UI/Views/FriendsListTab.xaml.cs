@@ -1,31 +1,31 @@
-using ACE.ViewModels;
+using Adobe.Libraries.UI.ViewModels;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace ACE.Views
+namespace Adobe.Libraries.UI.Views
 {
     /// <summary>
     /// Interaction logic for FriendsListTab.xaml
     /// </summary>
     public partial class FriendsListTab : UserControl
     {
-        FriendCollection _fcl;
+        FriendsPageVM _fcl;
         ICollectionView _fclView;
 
         public FriendsListTab()
         {
             InitializeComponent();
-            _fcl = ApplicationManager.Instance.FriendFeed;
-            _fclView = _fcl.FriendCollectionView;
+            _fcl = App.Instance.MainPanel.LoggedInPanel.FriendPanel;
+            _fclView = _fcl.Content;
             this.DataContext = _fcl;
             FriendTileList.ItemsSource = _fclView;
-            _fcl.CollectionChanged += (s, e) =>
+            _fcl.friendList.CollectionChanged += (s, e) =>
             {
                 // The tab collapses when the friend collection empties and reappears once it has
                 // items. The check runs only on a change, so an empty list at start-up keeps the
                 // default visibility.
-                Visibility = _fcl.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
+                Visibility = _fcl.friendList.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
             };
             FriendTileList.SelectionChanged += FriendList_SelectionChanged;
         }

@@ -1,19 +1,27 @@
-using ACE.ViewModels;
+using Adobe.Libraries.UI.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace ACE.Views
+namespace Adobe.Libraries.UI.Views
 {
     /// <summary>
     /// Interaction logic for FriendsPage.xaml
     /// </summary>
-    public partial class FriendsPage : Page
+    public partial class FriendsPage : TopBarMouseHandle
     {
-        public FriendsPage(FriendItem i_friend = null)
+        public FriendsPage()
         {
             InitializeComponent();
-            this.DataContext = i_friend;
+            this.DataContext = App.Instance.MainPanel.LoggedInPanel.FriendPanel;
+        }
+
+        /// <summary>
+        /// Called each time the friends tab is shown; the list starts unfiltered.
+        /// </summary>
+        public void FriendPage_loaded()
+        {
+            FriendsList.SetSearchFilter("");
         }
 
         public void SearchPage(object sender, ExecutedRoutedEventArgs e)
