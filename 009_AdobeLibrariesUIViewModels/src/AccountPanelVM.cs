@@ -114,7 +114,7 @@ namespace Adobe.Libraries.UI.ViewModels
             set
             {
                 this._userItem = value;
-                Notify("UserItem");
+                Notify("userItem");
             }
         }
 
@@ -128,7 +128,7 @@ namespace Adobe.Libraries.UI.ViewModels
             set
             {
                 this._userStats = value;
-                Notify("UserStats");
+                Notify("userStats");
             }
         }
         #endregion

@@ -112,9 +112,7 @@ namespace Adobe.Libraries.UI.ViewModels
             set
             {
                 _userItem = value;
-                // Notifies "UserItem" while the property is named userItem, so a binding must use
-                // the notified name to see updates.
-                Notify("UserItem");
+                Notify("userItem");
             }
         }
         
