@@ -37,12 +37,14 @@ namespace Adobe.Libraries.UI.ViewModels
         }
 
         /// <summary>
-        /// Every property change from the service is passed on under the same name, so bindings
-        /// refresh for any name this class also has.
+        /// Every property change from the service is passed on under the same name, and the
+        /// update fields also under the names this class shows them as.
         /// </summary>
         private void PropertyUpdated(object sender, PropertyChangedEventArgs e)
         {
             Notify(e.PropertyName);
+            if (e.PropertyName == "downloadedUpdateAppliedOn") { Notify("AppUpdateApplied"); Notify("AppUpdateAppliedOn"); }
+            if (e.PropertyName == "downloadedReleaseNotesLink") Notify("ReleaseNotesLink");
         }
 
         /// <summary>

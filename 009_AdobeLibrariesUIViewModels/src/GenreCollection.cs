@@ -90,7 +90,7 @@ namespace Adobe.Libraries.UI.ViewModels
             for (int index = 0; index < discoverList.Length; ++index)
             {
                 // This targets featured and popular slots only. The other types are left in place.
-                if (discoverList[index] != null && discoverList[index].Type == Strings.FeaturedKeyword && discoverList[index].Type == Strings.PopularKeyword)
+                if (discoverList[index] != null && (discoverList[index].Type == Strings.FeaturedKeyword || discoverList[index].Type == Strings.PopularKeyword))
                 {
                     discoverList[index] = null;
                 }
@@ -213,7 +213,7 @@ namespace Adobe.Libraries.UI.ViewModels
                 // && binds tighter than ||, so the under-24-hour limit applies only to friend
                 // activity. Featured, popular and trending items that are visible always count as
                 // duplicates.
-                var actItem = Array.Find(discoverList, element => element != null && element.IsVisible && (element.Type == Strings.FeaturedKeyword || element.Type == Strings.PopularKeyword || element.Type == Strings.TrendingKeyword || element.Type == Strings.FriendActivityKeyword && (DateTime.Now - element.Timestamp).TotalHours < 24) && element.GameItem.Id == newActivityItem.GameItem.Id);
+                var actItem = Array.Find(discoverList, element => element != null && element.IsVisible && (element.Type == Strings.FeaturedKeyword || element.Type == Strings.PopularKeyword || element.Type == Strings.TrendingKeyword || (element.Type == Strings.PlayedKeyword || element.Type == Strings.RecommendsKeyword) && (DateTime.Now - element.Timestamp).TotalHours < 24) && element.GameItem.Id == newActivityItem.GameItem.Id);
                 if (actItem != null)
                 {
                     trends.Remove(newActivityItem);
@@ -419,11 +419,11 @@ namespace Adobe.Libraries.UI.ViewModels
                     // Slot 3 is overwritten only when it is empty, holds a trending item, or holds
                     // friend activity more than 24 hours old. Anything else keeps its place and
                     // the trend moves on to the next group.
-                    if (discoverList[i] != null && discoverList[i].Type != Strings.TrendingKeyword && discoverList[i].Type != Strings.FriendActivityKeyword)
+                    if (discoverList[i] != null && discoverList[i].Type != Strings.TrendingKeyword && discoverList[i].Type != Strings.PlayedKeyword && discoverList[i].Type != Strings.RecommendsKeyword)
                     {
                         continue;
                     }
-                    else if (discoverList[i] != null && discoverList[i].Type == Strings.FriendActivityKeyword)
+                    else if (discoverList[i] != null && (discoverList[i].Type == Strings.PlayedKeyword || discoverList[i].Type == Strings.RecommendsKeyword))
                     {
                         var timeDiff = DateTime.Now - discoverList[i].Timestamp;
                         if (timeDiff.TotalHours <= 24)

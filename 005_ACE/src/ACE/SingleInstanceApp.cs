@@ -55,9 +55,9 @@ namespace ACE
             if (basicSetup.CleanUpExitIfRequired())
                 return;
             
-            Instance = new ViewModelBuilder(vmConfig); // set the singleton :( 
-
-            var app = new App(Instance);
+            // The App comes first: the view models send requests whose replies go through its dispatcher.
+            var app = new App(null);
+            Instance = App.Instance = new ViewModelBuilder(vmConfig); // set the singleton :( 
             basicSetup.SetDebugOptions(); 
 
             app.InitializeComponent();
