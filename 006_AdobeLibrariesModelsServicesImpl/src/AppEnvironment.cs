@@ -144,9 +144,10 @@ namespace Adobe.Libraries.Models.Services.Impl
 
         /// <summary>
         /// Matching is exact and case-sensitive. An unknown or null name changes none of these
-        /// fields, but it is still passed on to ServerInfo.
+        /// fields, but it is still passed on to ServerInfo. A service base address, where given,
+        /// takes the web API, the sign-in pages, the update feed and the friends' graph under it.
         /// </summary>
-        public static void ConfigureEnvironment(string _environment)
+        public static void ConfigureEnvironment(string _environment, string serviceBaseAddress = "")
 		{
 			switch (_environment)
 			{
@@ -200,6 +201,13 @@ namespace Adobe.Libraries.Models.Services.Impl
 			// ServerInfo gets the same environment name after the local fields are set, so both
 			// places switch together.
 			ServerInfo.ConfigureEnvironment(_environment);
+			if (!string.IsNullOrEmpty(serviceBaseAddress))
+			{
+				ServerInfo.ApiEndPoint = serviceBaseAddress;
+				_imsEnvEndpoint = serviceBaseAddress;
+				_appUpdateEndPoint = serviceBaseAddress + "update/versioninfo.xml";
+				Facebook.FacebookClient.GraphBaseAddress = serviceBaseAddress + "graph/";
+			}
 		}
 	}
 }

@@ -59,7 +59,7 @@ namespace ACE
         private void ConfigureEnvironment()
         {
             bool clientChanged = false;
-            AppEnvironment.ConfigureEnvironment(DefaultEnvironment);
+            AppEnvironment.ConfigureEnvironment(DefaultEnvironment, Properties.Settings.Default.serviceBaseAddress);
             // An empty clientID means either settings not yet carried over from a previous version
             // or a true first launch. Upgrade copies the previous version's values, and a new id
             // is made only if it is still empty.

@@ -249,5 +249,14 @@ namespace ACE.Properties {
                 this["agent"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string serviceBaseAddress {
+            get {
+                return ((string)(this["serviceBaseAddress"]));
+            }
+        }
     }
 }

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Web;
+using Adobe.Libraries.UI.Localization;
+using Adobe.Libraries.WebAPI;
+using Adobe.Libraries.WebAPI.apis;
+using Adobe.Libraries.WebAPI.apis.App;
+using Adobe.Libraries.WebAPI.apis.Comments;
+using Adobe.Libraries.WebAPI.apis.Games;
+using Adobe.Libraries.WebAPI.apis.User;
+using Adobe.Libraries.WebModel;
+using Xunit;
+
+namespace ACE.Tests
+{
+    /// <summary>010's tasks against the games-service stand-in, as the program reaches it through its service setting.</summary>
+    public class GamesServiceTests : IDisposable
+    {
+        private readonly GamesService.Service _service;
+        private readonly string _token;
+        private readonly string _userId;
+
+        public GamesServiceTests()
+        {
+            _service = new GamesService.Service("http://127.0.0.1:" + LocalServer.FreePort() + "/", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "games.json"));
+            _service.Start();
+            Strings.Culture = new CultureInfo("en-US");
+            ServerInfo.ApiEndPoint = _service.BaseAddress;
+            // The sign-in page as UserService opens it, followed to the loginComplete URL it reads.
+            var signIn = (HttpWebRequest)WebRequest.Create(_service.BaseAddress + "ims/authorize/v1/?client_id=x&scope=AdobeID,openid&locale=en_US&redirect_uri=" + ServerInfo.VersionedAddress + "auth/loginAI/");
+            using (var response = signIn.GetResponse())
+            {
+                Assert.StartsWith(ServerInfo.VersionedAddress + "auth/loginCompleteAI?error=0&", response.ResponseUri.ToString());
+                var query = HttpUtility.ParseQueryString(response.ResponseUri.Query);
+                _token = query["token"];
+                _userId = query["userid"];
+            }
+        }
+
+        public void Dispose()
+        {
+            _service.Stop();
+        }
+
+        private static T Run<T>(Task<T> task)
+        {
+            T result = default(T);
+            HttpStatusCode status = HttpStatusCode.OK;
+            var done = new ManualResetEvent(false);
+            task.Execute(r => { result = r; done.Set(); }, s => { status = s; done.Set(); });
+            Assert.True(done.WaitOne(10000));
+            if (status != HttpStatusCode.OK)
+                throw new WebException(status.ToString());
+            return result;
+        }
+
+        [Fact]
+        public void SignInGivesASessionForTheUserInfoAndAnUnknownTokenIsRefused()
+        {
+            UserFeedItem user = Run(new UserGetInfoTask(_token, _userId));
+            Assert.Equal("Alex Player", user.Name);
+            Assert.Equal(_userId, user.Id);
+            var refused = Assert.Throws<WebException>(() => Run(new UserGetInfoTask("nobody", _userId)));
+            Assert.Equal("Unauthorized", refused.Message);
+        }
+
+        [Fact]
+        public void APinnedGameIsListedWithItsPinAndEarnsCredits()
+        {
+            UserSetBookmarkedGameResponse pin = Run(new UserSetBookmarkedGameTask(_token, _userId, "g2"));
+            Assert.NotNull(pin.Bookmark);
+            Assert.Equal(10, pin.Score);
+            Assert.Equal("Collector", pin.Badges.Single().Name);
+            IList<GameFeedItem> games = Run(new UserGetGamesTask(_token, _userId, "p,b", "all"));
+            GameFeedItem pinned = games.Single();
+            Assert.Equal("Tetra Racer", pinned.Game.Title);
+            Assert.NotNull(pinned.Bookmark);
+            Assert.Null(pinned.Plays);
+        }
+
+        [Fact]
+        public void AnAddedReviewIsReadBackWithTheGamesReviews()
+        {
+            CommentsAddTaskResponse added = Run(new CommentsAddTask(_token, _userId, "g1", "Fast and fun"));
+            Assert.Equal("Fast and fun", added.commentInfo.Text);
+            IList<CommentFeedItem> reviews = Run(new CommentsGetForGameTask(_token, _userId, "g1"));
+            CommentFeedItem review = reviews.Single();
+            Assert.Equal("Fast and fun", review.Text);
+            Assert.Equal("Alex Player", review.User.Name);
+            Assert.Equal(added.commentInfo.Id, review.Id);
+        }
+
+        [Fact]
+        public void ARatingCountsInTheGameAndUserStats()
+        {
+            Run(new UserSetGameRatingTask(_token, _userId, "g3", "4"));
+            Assert.Equal(4f, Run(new UserGetGameRatingTask(_token, _userId, "g3")));
+            GameStats stats = Run(new GamesGetStatsTask(_token, _userId, "g3"));
+            Assert.Equal(1, stats.NumRatings);
+            Assert.Equal(4.0, stats.AvgRating);
+            UserGetStatsResponse mine = Run(new UserGetStatsTask(_token, _userId));
+            Assert.Equal(1, mine.UserStats.Rated);
+            Assert.Equal(10, mine.Score);
+        }
+
+        [Fact]
+        public void SearchFindsTitlesAndSuggestMatchesTheirStart()
+        {
+            IList<GameObject> hits = Run(new GamesSearchTask("racer"));
+            Assert.Equal("g2", hits.Single().Id);
+            Assert.Equal("Tetra Racer", hits.Single().Title);
+            GameSuggestItem suggest = Run(new GamesSuggestTask("tet"));
+            Assert.Equal(new[] { "Tetra Blocks", "Tetra Racer" }, suggest.suggestions.OrderBy(s => s));
+        }
+
+        [Fact]
+        public void TheTrialModeCheckIsRefused()
+        {
+            var refused = Assert.Throws<WebException>(() => Run(new AppTrialModeVerifyTask("any-client-token")));
+            Assert.Equal("Forbidden", refused.Message);
+        }
+    }
+}
