@@ -654,7 +654,8 @@ namespace GamesService
 
         private byte[] Installer()
         {
-            return Encoding.UTF8.GetBytes("Stand-in installer of version " + _data["update"]["version"]);
+            // A command file that only says which version it stands for: nothing is installed.
+            return Encoding.UTF8.GetBytes("@echo Stand-in installer of version " + _data["update"]["version"] + "\r\n");
         }
     }
 }
