@@ -50,13 +50,13 @@ namespace ACE
                 return;
             }
 
+            // The App comes first: setup and the view models send requests whose replies go through its dispatcher.
+            var app = new App(null);
             var basicSetup = new BasicSetup();
             // Uninstall runs end here, before any view model or window is created.
             if (basicSetup.CleanUpExitIfRequired())
                 return;
             
-            // The App comes first: the view models send requests whose replies go through its dispatcher.
-            var app = new App(null);
             Instance = App.Instance = new ViewModelBuilder(vmConfig); // set the singleton :( 
             basicSetup.SetDebugOptions(); 
 
