@@ -5,6 +5,8 @@ namespace Adobe.Libraries.SocketService
 {
     /// <summary>
     /// The values the socket server is built with; AsyncSocketServer passes them in this order.
+    /// The pool sizes (excessSaeaObjectsInPool, opsToPreAlloc) and sendPrefixLength have no use
+    /// here: Server gives each connection its own buffer and sends the policy reply unprefixed.
     /// </summary>
     public class SocketServerSettings
     {
@@ -12,24 +14,18 @@ namespace Adobe.Libraries.SocketService
             Int32 receivePrefixLength, Int32 bufferSize, Int32 sendPrefixLength, Int32 opsToPreAlloc, IPEndPoint localEndPoint)
         {
             MaxConnections = maxConnections;
-            NumberOfSaeaForRecSend = maxConnections + excessSaeaObjectsInPool;
             Backlog = backlog;
             MaxAcceptOps = maxSimultaneousAcceptOps;
             ReceivePrefixLength = receivePrefixLength;
             BufferSize = bufferSize;
-            SendPrefixLength = sendPrefixLength;
-            OpsToPreAllocate = opsToPreAlloc;
             LocalEndPoint = localEndPoint;
         }
 
         public Int32 MaxConnections { get; private set; }
-        public Int32 NumberOfSaeaForRecSend { get; private set; }
         public Int32 Backlog { get; private set; }
         public Int32 MaxAcceptOps { get; private set; }
         public Int32 ReceivePrefixLength { get; private set; }
         public Int32 BufferSize { get; private set; }
-        public Int32 SendPrefixLength { get; private set; }
-        public Int32 OpsToPreAllocate { get; private set; }
         public IPEndPoint LocalEndPoint { get; private set; }
     }
 }
