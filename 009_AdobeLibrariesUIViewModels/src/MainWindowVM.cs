@@ -120,7 +120,7 @@ namespace Adobe.Libraries.UI.ViewModels
                 case "SystemTreyIconPath":
                 case "appUpdateReason":
                 case "HideSystemTreyIcon":
-                case "availableUpdateState":
+                case "AvailableUpdateState":
                     OnPropertyChanged(e.PropertyName);
                     break;
                 case "ActivityGamesAvailable":

@@ -8,7 +8,8 @@ namespace Adobe.Libraries.UI.Views
     public partial class App : Application
     {
         /// <summary>
-        /// Set by the constructor. Views reach the view-model tree through this static.
+        /// Views reach the view-model tree through this static. SingleInstanceApp.Main creates the App
+        /// with null and sets it after the setup, once the ViewModelBuilder exists.
         /// </summary>
         public static ViewModelBuilder Instance;
 
