@@ -77,6 +77,11 @@ namespace Adobe.Libraries.UI.ViewModels
                     Notify(e.PropertyName);
                     break;
 
+                // The user's info is set just before the session starts.
+                case "InSession":
+                    Notify("FirstName");
+                    break;
+
                 default:
                     break;
             }
