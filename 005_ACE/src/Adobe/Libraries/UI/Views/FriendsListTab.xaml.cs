@@ -38,7 +38,10 @@ namespace Adobe.Libraries.UI.Views
 
         private void FriendList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Clearing selection keeps friend tiles from staying highlighted.
+            // Choosing a friend shows the friend's profile. Clearing selection keeps friend tiles
+            // from staying highlighted, and raises this handler again with nothing added.
+            if (e.AddedItems.Count > 0)
+                _fcl.LoadFriendGameCmd.Execute(e.AddedItems[0]);
             FriendTileList.UnselectAll();
         }
     }
