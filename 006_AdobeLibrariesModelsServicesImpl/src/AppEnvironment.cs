@@ -143,9 +143,19 @@ namespace Adobe.Libraries.Models.Services.Impl
         public static string SitecatalystAccount { get { return _sitecatalystAccount; } }
 
         /// <summary>
+        /// Where Facebook's share and invite dialogs are opened, and the host of the redirect that
+        /// games are played through.
+        /// </summary>
+        static string _facebookEndPoint = "https://www.facebook.com/";
+        public static string FacebookEndPoint { get { return _facebookEndPoint; } }
+        static string _playRedirectEndPoint = "http://www.vendor.example/";
+        public static string PlayRedirectEndPoint { get { return _playRedirectEndPoint; } }
+
+        /// <summary>
         /// Matching is exact and case-sensitive. An unknown or null name changes none of these
         /// fields, but it is still passed on to ServerInfo. A service base address, where given,
-        /// takes the web API, the sign-in pages, the update feed and the friends' graph under it.
+        /// takes the web API, the sign-in pages, the update feed, the friends' graph, Facebook's
+        /// dialogs and the play redirect under it.
         /// </summary>
         public static void ConfigureEnvironment(string _environment, string serviceBaseAddress = "")
 		{
@@ -207,6 +217,8 @@ namespace Adobe.Libraries.Models.Services.Impl
 				_imsEnvEndpoint = serviceBaseAddress;
 				_appUpdateEndPoint = serviceBaseAddress + "update/versioninfo.xml";
 				Facebook.FacebookClient.GraphBaseAddress = serviceBaseAddress + "graph/";
+				_facebookEndPoint = serviceBaseAddress + "facebook/";
+				_playRedirectEndPoint = serviceBaseAddress;
 			}
 		}
 	}

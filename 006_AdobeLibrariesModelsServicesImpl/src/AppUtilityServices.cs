@@ -254,7 +254,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             {
                 // Only the target URL is encoded. The user id and client id are added as they are,
                 // and a null user id becomes an empty value.
-                string urlString = "http://www.vendor.example/playpanelredirect/?gameURL=" + HttpUtility.UrlEncode(url) + "&userid=" + AuthInfo.Instance.UserID + "&clientid=" + AppPropertyService.Instance.clientID;
+                string urlString = AppEnvironment.PlayRedirectEndPoint + "playpanelredirect/?gameURL=" + HttpUtility.UrlEncode(url) + "&userid=" + AuthInfo.Instance.UserID + "&clientid=" + AppPropertyService.Instance.clientID;
                 url = urlString;
             }
 

@@ -111,8 +111,8 @@ namespace Adobe.Libraries.Models.Services.Impl
         public Dictionary<string, FriendItem> FriendCollection;
 
         private WindowService _windowService;
-        private const string URLFacebook = "https://www.facebook.com/";
-        private const string URLFacebookPost = "https://www.facebook.com/dialog/feed";
+        private static string URLFacebook { get { return AppEnvironment.FacebookEndPoint; } }
+        private static string URLFacebookPost { get { return AppEnvironment.FacebookEndPoint + "dialog/feed"; } }
         private const string URLIMSSendInvitePath = "?request=";
         private const string URLIMSNotSendInvitePath = "?error_code=";
         private const string URLIMSNorSendInviteToAnyFriend = "#_=_";

@@ -121,8 +121,8 @@ namespace Adobe.Libraries.Models.Services.Impl
             return status;
         }
         WindowService _windowService;
-        const string URLFacebook = "https://www.facebook.com/";
-        const string URLFacebookPost = "https://www.facebook.com/dialog/feed";
+        static string URLFacebook { get { return AppEnvironment.FacebookEndPoint; } }
+        static string URLFacebookPost { get { return AppEnvironment.FacebookEndPoint + "dialog/feed"; } }
         const string URLIMSBadgeSharedPath = "?post_id";
         const string URLIMSBadgeNotSharedPath = "#_=_";
         private void WebBrowser_Navigating(object sender, System.Windows.Forms.WebBrowserNavigatingEventArgs e)

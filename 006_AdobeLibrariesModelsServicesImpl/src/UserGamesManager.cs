@@ -19,8 +19,8 @@ namespace Adobe.Libraries.Models.Services.Impl
     public class UserGamesManager : INotifyPropertyChanged
     {
         private static object _syncRoot = new Object();
-        private const string URLFacebook = @"https://www.facebook.com/";
-        private const string URLFacebookPost = @"https://www.facebook.com/dialog/feed";
+        private static string URLFacebook { get { return AppEnvironment.FacebookEndPoint; } }
+        private static string URLFacebookPost { get { return AppEnvironment.FacebookEndPoint + "dialog/feed"; } }
         private const string URLIMSGameSharedPath = @"?post_id";
         private const string URLIMSGameNotSharedPath = @"#_=_";
         private WindowService _windowService;

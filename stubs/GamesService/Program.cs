@@ -2,7 +2,8 @@
 // graph query and the update feed that it also reaches; none of them can be had here. It serves
 // every end point that Adobe.Libraries.WebAPI's tasks call, from games.json beside it and from
 // in-memory state that the requests change, on the address given on its command line
-// (127.0.0.1 only). The trial-mode check (app/verify) is always refused.
+// (127.0.0.1 only). The trial-mode check (app/verify) is always refused. It also stands in for
+// Facebook's share and invite dialogs and for the redirect that games are played through.
 //   GamesService http://127.0.0.1:8080/
 using System;
 using System.Collections.Generic;
@@ -111,6 +112,16 @@ namespace GamesService
                 _games[(string)game["id"]] = game;
             foreach (JObject user in _data["users"])
                 _users[(string)user["id"]] = new UserState { Info = user };
+            // A user's plays, pins and ratings in games.json are made at start, as the requests make them.
+            foreach (UserState user in _users.Values)
+            {
+                foreach (var id in user.Info["played"] ?? new JArray())
+                    SetPlayed(user, (string)id);
+                foreach (var id in user.Info["pinned"] ?? new JArray())
+                    Pin(user, (string)id);
+                foreach (JProperty rating in user.Info["ratings"] ?? new JObject())
+                    Rate(user, rating.Name, (int)rating.Value);
+            }
             _listener.Prefixes.Add(BaseAddress);
         }
 
@@ -343,6 +354,27 @@ namespace GamesService
             return reply;
         }
 
+        private JObject Pin(UserState user, string gameId)
+        {
+            gameId = (string)Game(gameId)["id"];
+            bool first = !user.Pinned.ContainsKey(gameId);
+            if (first)
+                user.Pinned[gameId] = DateTime.UtcNow;
+            JObject reply = first ? Earn(user, "pinned") : NoCredit();
+            reply["bookmarked"] = new JObject { ["timestamp"] = Ts(user.Pinned[gameId]) };
+            return reply;
+        }
+
+        private JObject Rate(UserState user, string gameId, int rating)
+        {
+            gameId = (string)Game(gameId)["id"];
+            bool first = !user.Ratings.ContainsKey(gameId);
+            user.Ratings[gameId] = rating;
+            if (rating >= 4)
+                _activities.Add(new Activity { UserId = (string)user.Info["id"], GameId = gameId, Type = "recommends", Time = DateTime.UtcNow, Count = 1 });
+            return first ? Earn(user, "rated") : NoCredit();
+        }
+
         private Reply Route(string path, NameValueCollection q)
         {
             UserState user;
@@ -449,7 +481,7 @@ namespace GamesService
                     if (q["qtype"] == "suggest")
                     {
                         var titles = _games.Values.Where(g => text.Length > 0 && ((string)g["title"]).StartsWith(text, StringComparison.OrdinalIgnoreCase)).ToList();
-                        return Json(new JObject { ["suggest"] = new JObject { ["query"] = text, ["found"] = titles.Count, ["suggestions"] = new JArray(titles.Select(g => new JObject { ["suggestion"] = g["title"], ["id"] = g["id"], ["score"] = TotalPlays((string)g["id"]) })) } });
+                        return Json(new JObject { ["suggest"] = new JObject { ["query"] = q["qstr"] ?? "", ["found"] = titles.Count, ["suggestions"] = new JArray(titles.Select(g => new JObject { ["suggestion"] = g["title"], ["id"] = g["id"], ["score"] = TotalPlays((string)g["id"]) })) } });
                     }
                     var hits = _games.Values.Where(g => text.Length > 0 && ((string)g["title"]).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
                     return Json(new JObject { ["hits"] = new JObject { ["found"] = hits.Count, ["start"] = 0, ["hit"] = new JArray(hits.Select(g => new JObject { ["id"] = g["id"], ["fields"] = new JObject { ["gameurl"] = g["gameURL"], ["iconurl"] = g["iconURL"], ["title"] = g["title"], ["longtitle"] = g["longTitle"], ["description"] = g["description"], ["screenshoturl"] = g["screenshotURL"], ["publishername"] = g["publisherName"], ["publisherurl"] = g["publisherURL"], ["publishericonurl"] = g["publisherIconURL"], ["publisherdescription"] = g["publisherDescription"], ["avgrating"] = AverageRating((string)g["id"]), ["numratings"] = RatingsOf((string)g["id"]).Count(), ["genre"] = g["genre"] } })) } });
@@ -530,16 +562,8 @@ namespace GamesService
                     return Json(new JObject { ["userRating"] = user.Ratings.TryGetValue((string)game["id"], out rating) ? (JToken)(double)rating : JValue.CreateNull() });
                 }
                 case "user/setGameRating":
-                {
                     user = User(q);
-                    game = Game(q["gameid"]);
-                    int rating = (int)Math.Round(double.Parse(q["rating"], CultureInfo.InvariantCulture));
-                    bool first = !user.Ratings.ContainsKey((string)game["id"]);
-                    user.Ratings[(string)game["id"]] = rating;
-                    if (rating >= 4)
-                        _activities.Add(new Activity { UserId = (string)user.Info["id"], GameId = (string)game["id"], Type = "recommends", Time = DateTime.UtcNow, Count = 1 });
-                    return Json(first ? Earn(user, "rated") : NoCredit());
-                }
+                    return Json(Rate(user, q["gameid"], (int)Math.Round(double.Parse(q["rating"], CultureInfo.InvariantCulture))));
                 case "user/getSettings":
                     user = User(q);
                     return Json(new JObject { ["usersettings"] = user.Settings.DeepClone() });
@@ -553,16 +577,8 @@ namespace GamesService
                     }
                     return Json(new JObject());
                 case "user/setBookmarkedGame":
-                {
                     user = User(q);
-                    game = Game(q["gameid"]);
-                    bool first = !user.Pinned.ContainsKey((string)game["id"]);
-                    if (first)
-                        user.Pinned[(string)game["id"]] = DateTime.UtcNow;
-                    JObject reply = first ? Earn(user, "pinned") : NoCredit();
-                    reply["bookmarked"] = new JObject { ["timestamp"] = Ts(user.Pinned[(string)game["id"]]) };
-                    return Json(reply);
-                }
+                    return Json(Pin(user, q["gameid"]));
                 case "user/deleteBookmarkedGame":
                     user = User(q);
                     user.Pinned.Remove((string)Game(q["gameid"])["id"]);
@@ -646,6 +662,19 @@ namespace GamesService
                 }
                 case "update/releasenotes.html":
                     return Page("Version " + _data["update"]["version"]);
+
+                // Facebook's share and invite dialogs: each is sent at once and redirects back.
+                case "facebook/dialog/feed":
+                    return new Reply { Location = q["redirect_uri"] + "?post_id=" + NewId("p") };
+                case "facebook/dialog/apprequests":
+                {
+                    var to = string.IsNullOrEmpty(q["to"]) ? _data["friends"].Where(f => !(bool)f["is_app_user"]).Select(f => (string)f["uid"]) : q["to"].Split(',');
+                    return new Reply { Location = q["redirect_uri"] + "?request=" + NewId("q") + string.Concat(to.Select((id, i) => "&to[" + i + "]=" + id)) + "#_=_" };
+                }
+
+                // The redirect a game is played through.
+                case "playpanelredirect":
+                    return new Reply { Location = q["gameURL"] };
             }
             if (path == "update/" + _data["update"]["file"])
                 return new Reply { ContentType = "application/octet-stream", Bytes = Installer() };

@@ -31,14 +31,19 @@ namespace ACE.Tests
             _service.Start();
             Strings.Culture = new CultureInfo("en-US");
             ServerInfo.ApiEndPoint = _service.BaseAddress;
-            // The sign-in page as UserService opens it, followed to the loginComplete URL it reads.
-            var signIn = (HttpWebRequest)WebRequest.Create(_service.BaseAddress + "ims/authorize/v1/?client_id=x&scope=AdobeID,openid&locale=en_US&redirect_uri=" + ServerInfo.VersionedAddress + "auth/loginAI/");
+            SignIn("AdobeID,openid", "AI", out _token, out _userId);
+        }
+
+        /// <summary>The sign-in page as UserService opens it, followed to the loginComplete URL it reads.</summary>
+        private void SignIn(string scope, string kind, out string token, out string userId)
+        {
+            var signIn = (HttpWebRequest)WebRequest.Create(_service.BaseAddress + "ims/authorize/v1/?client_id=x&scope=" + scope + "&locale=en_US&redirect_uri=" + ServerInfo.VersionedAddress + "auth/login" + kind + "/");
             using (var response = signIn.GetResponse())
             {
-                Assert.StartsWith(ServerInfo.VersionedAddress + "auth/loginCompleteAI?error=0&", response.ResponseUri.ToString());
+                Assert.StartsWith(ServerInfo.VersionedAddress + "auth/loginComplete" + kind + "?error=0&", response.ResponseUri.ToString());
                 var query = HttpUtility.ParseQueryString(response.ResponseUri.Query);
-                _token = query["token"];
-                _userId = query["userid"];
+                token = query["token"];
+                userId = query["userid"];
             }
         }
 
@@ -116,6 +121,25 @@ namespace ACE.Tests
             Assert.Equal("Tetra Racer", hits.Single().Title);
             GameSuggestItem suggest = Run(new GamesSuggestTask("tet"));
             Assert.Equal(new[] { "Tetra Blocks", "Tetra Racer" }, suggest.suggestions.OrderBy(s => s));
+        }
+
+        [Fact]
+        public void TheLiveFeedOfAFacebookSessionShowsTheFriendsPlaysAndRecommendations()
+        {
+            string token, userId;
+            SignIn("AdobeID,openid,facebook", "FB", out token, out userId);
+            IList<LiveFeedItem> feed = Run(new UserGetLiveFeedTask(token, userId, "1970-01-01 00:00:00", "all", false, 120));
+            Assert.All(feed, a => Assert.Equal("Sam Friend", a.User.Name));
+            Assert.Equal(new[] { "played Castle Siege", "played Tetra Racer", "recommends Castle Siege" }, feed.Select(a => a.Type + " " + a.Game.Title).OrderBy(a => a));
+        }
+
+        [Fact]
+        public void AFriendsProfileHasTheFriendsPinnedGameAndBadges()
+        {
+            FriendProfileItem profile = Run(new UserGetProfileTask(_token, _userId, "f2"));
+            Assert.Equal("Tetra Racer", profile.pinnedGames.Single().Game.Title);
+            Assert.Equal(new[] { "Collector", "Player" }, profile.Badges.Select(b => b.Name).OrderBy(n => n));
+            Assert.Equal(2, profile.friendStats.Played);
         }
 
         [Fact]
