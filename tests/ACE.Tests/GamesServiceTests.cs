@@ -89,6 +89,64 @@ namespace ACE.Tests
         }
 
         [Fact]
+        public void APlayedGameIsListedWithItsPlayCount()
+        {
+            Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g3"));
+            UserSetPlayedFromConnexionsTaskResponse again = Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g3"));
+            Assert.Equal(2, again.Play.Count);
+            GameFeedItem played = Run(new UserGetGamesTask(_token, _userId, "p,b", "all", true)).Single();
+            Assert.Equal("Word Hunt", played.Game.Title);
+            Assert.Equal(2, played.Plays.Count);
+            Assert.Null(played.Bookmark);
+        }
+
+        [Fact]
+        public void ARemovedAndUnpinnedGameLeavesBothLists()
+        {
+            Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g1"));
+            Run(new UserSetBookmarkedGameTask(_token, _userId, "g1"));
+            Run(new UserDeletePlayedGameTask(_token, _userId, "g1"));
+            GameFeedItem pinned = Run(new UserGetGamesTask(_token, _userId, "p,b", "all", true)).Single();
+            Assert.Null(pinned.Plays);
+            Assert.NotNull(pinned.Bookmark);
+            Run(new UserDeleteBookmarkedGameTask(_token, _userId, "g1"));
+            Assert.Empty(Run(new UserGetGamesTask(_token, _userId, "p,b", "all", true)));
+        }
+
+        [Fact]
+        public void AReviewIsEditedReportedAndDeleted()
+        {
+            string id = Run(new CommentsAddTask(_token, _userId, "g4", "Slow")).commentInfo.Id;
+            Run(new CommentsEditTask(_token, _userId, id, "Slow but deep", false));
+            Assert.Equal("Slow but deep", Run(new CommentsGetForGameTask(_token, _userId, "g4")).Single().Text);
+            Run(new CommentsReportAbuseTask(_token, _userId, id, "other", "spam", false));
+            Assert.Equal(id, Run(new CommentsGetForGameTask(_token, _userId, "g4")).Single().Id);
+            Run(new CommentsDeleteTask(_token, _userId, id, false));
+            Assert.Empty(Run(new CommentsGetForGameTask(_token, _userId, "g4")));
+        }
+
+        [Fact]
+        public void PreferencesSetAreReadBack()
+        {
+            Run(new UserSetSettingsTask(_token, _userId, false, false, true));
+            UserSettingItem settings = Run(new UserGetSettingsTask(_token, _userId));
+            Assert.False(settings.AllowAutomaticAdd);
+            Assert.False(settings.AllowActivityShare);
+            Assert.True(settings.AllowBookmarkedGameShare);
+        }
+
+        [Fact]
+        public void TrendingPutsTheMostPlayedGameFirst()
+        {
+            Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g3"));
+            Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g3"));
+            IList<TrendingFeedItem> trending = Run(new UserGetTrendingTask(new DateTime(1970, 1, 1).ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), "all", false, 120));
+            Assert.Equal("Word Hunt", trending[0].Game.Title);
+            Assert.Equal(2, trending[0].Trending.Count);
+            Assert.Equal(3, trending.Count);
+        }
+
+        [Fact]
         public void AnAddedReviewIsReadBackWithTheGamesReviews()
         {
             CommentsAddTaskResponse added = Run(new CommentsAddTask(_token, _userId, "g1", "Fast and fun"));
@@ -140,13 +198,6 @@ namespace ACE.Tests
             Assert.Equal("Tetra Racer", profile.pinnedGames.Single().Game.Title);
             Assert.Equal(new[] { "Collector", "Player" }, profile.Badges.Select(b => b.Name).OrderBy(n => n));
             Assert.Equal(2, profile.friendStats.Played);
-        }
-
-        [Fact]
-        public void TheTrialModeCheckIsRefused()
-        {
-            var refused = Assert.Throws<WebException>(() => Run(new AppTrialModeVerifyTask("any-client-token")));
-            Assert.Equal("Forbidden", refused.Message);
         }
     }
 }

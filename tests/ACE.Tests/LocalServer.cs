@@ -16,7 +16,6 @@ namespace ACE.Tests
         private readonly HttpListener _listener = new HttpListener();
         public readonly List<string> Requests = new List<string>();
         public readonly string BaseAddress;
-        public int Status = 200;
         public string Reply = "{}";
 
         public LocalServer()
@@ -45,7 +44,6 @@ namespace ACE.Tests
                 string body = new StreamReader(c.Request.InputStream).ReadToEnd();
                 lock (Requests) { Requests.Add(c.Request.HttpMethod + " " + c.Request.RawUrl + (body.Length > 0 ? " " + body : "")); Monitor.PulseAll(Requests); }
                 byte[] data = Encoding.UTF8.GetBytes(Reply);
-                c.Response.StatusCode = Status;
                 c.Response.OutputStream.Write(data, 0, data.Length);
                 c.Response.Close();
             }

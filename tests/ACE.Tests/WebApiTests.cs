@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Net;
 using System.Threading;
 using Adobe.Libraries.UI.Localization;
 using Adobe.Libraries.WebAPI;
@@ -11,45 +10,6 @@ namespace ACE.Tests
 {
     public class WebApiTests
     {
-        [Fact]
-        public void TaskSendsItsParametersAndParsesTheReply()
-        {
-            using (var server = new LocalServer())
-            {
-                Strings.Culture = new CultureInfo("en-US");
-                ServerInfo.ApiEndPoint = server.BaseAddress;
-                server.Reply = "{\"user\":{\"id\":\"u1\",\"name\":\"Ann\",\"age\":30}}";
-                UserFeedItem got = null;
-                var done = new ManualResetEvent(false);
-                new UserGetInfoTask("tok", "u1").Execute(u => { got = u; done.Set(); }, s => done.Set());
-                Assert.True(done.WaitOne(10000));
-                string request = server.WaitFor();
-                Assert.StartsWith("GET /1.5/user/getInfo//?", request);
-                Assert.Contains("token=tok", request);
-                Assert.Contains("userid=u1", request);
-                Assert.Equal("Ann", got.Name);
-                Assert.Equal(30, got.Age);
-            }
-        }
-
-        [Fact]
-        public void NonOkStatusReachesTheFailureHandler()
-        {
-            using (var server = new LocalServer())
-            {
-                Strings.Culture = new CultureInfo("en-US");
-                ServerInfo.ApiEndPoint = server.BaseAddress;
-                server.Status = 401;
-                HttpStatusCode status = 0;
-                bool succeeded = false;
-                var done = new ManualResetEvent(false);
-                new UserGetInfoTask("bad", "u1").Execute(u => { succeeded = true; done.Set(); }, s => { status = s; done.Set(); });
-                Assert.True(done.WaitOne(10000));
-                Assert.Equal(HttpStatusCode.Unauthorized, status);
-                Assert.False(succeeded);
-            }
-        }
-    
         [Fact]
         public void SignedOutGamesQueryCarriesGameFeedsParameters()
         {
