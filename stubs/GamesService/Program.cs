@@ -528,7 +528,7 @@ namespace GamesService
                 {
                     user = User(q);
                     DateTime since = Since(q["timestamp"]);
-                    var feed = _activities.Where(a => a.UserId != (string)user.Info["id"] && a.Time > since && InGenre(_games[a.GameId], q["genre"]) && (bool)_users[a.UserId].Settings["allowActivityShare"])
+                    var feed = _activities.Where(a => a.UserId != (string)user.Info["id"] && Since(Ts(a.Time)) > since && InGenre(_games[a.GameId], q["genre"]) && (bool)_users[a.UserId].Settings["allowActivityShare"])
                         .OrderByDescending(a => a.Time)
                         .Select(a => new JObject { ["timestamp"] = Ts(a.Time), ["game"] = GameJson(_games[a.GameId]), ["type"] = a.Type, ["user"] = UserJson(_users[a.UserId]), ["count"] = a.Count });
                     return Json(new JObject { ["activities"] = new JArray(feed) });
@@ -601,6 +601,9 @@ namespace GamesService
                 {
                     User(q);
                     UserState friend = _users.Values.FirstOrDefault(u => (string)u.Info["fid"] == q["friendid"]);
+                    // A friend who isn't a user has nothing played, pinned, rated or earned.
+                    if (friend == null && _data["friends"].Any(f => (string)f["uid"] == q["friendid"]))
+                        friend = new UserState { Info = new JObject() };
                     if (friend == null)
                         throw new Refused(404);
                     var pinned = new JArray(friend.Pinned.Keys.Select(id => UserGameJson(friend, id, false, true)));
@@ -663,7 +666,10 @@ namespace GamesService
                 case "update/releasenotes.html":
                     return Page("Version " + _data["update"]["version"]);
 
-                // Facebook's share and invite dialogs: each is sent at once and redirects back.
+                // Facebook's share and invite dialogs: each is sent at once and redirects back
+                // to the base address, which answers a page.
+                case "":
+                    return Page("Done.");
                 case "facebook/dialog/feed":
                     return new Reply { Location = q["redirect_uri"] + "?post_id=" + NewId("p") };
                 case "facebook/dialog/apprequests":
