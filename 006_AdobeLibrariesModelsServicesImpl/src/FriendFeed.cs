@@ -112,7 +112,7 @@ namespace Adobe.Libraries.Models.Services.Impl
 
         private WindowService _windowService;
         private static string URLFacebook { get { return AppEnvironment.FacebookEndPoint; } }
-        private static string URLFacebookPost { get { return AppEnvironment.FacebookEndPoint + "dialog/feed"; } }
+        private const string URLFacebookPost = "https://www.facebook.com/dialog/feed";
         private const string URLIMSSendInvitePath = "?request=";
         private const string URLIMSNotSendInvitePath = "?error_code=";
         private const string URLIMSNorSendInviteToAnyFriend = "#_=_";

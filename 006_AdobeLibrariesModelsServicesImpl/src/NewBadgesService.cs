@@ -121,7 +121,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             return status;
         }
         WindowService _windowService;
-        static string URLFacebook { get { return AppEnvironment.FacebookEndPoint; } }
+        const string URLFacebook = "https://www.facebook.com/";
         static string URLFacebookPost { get { return AppEnvironment.FacebookEndPoint + "dialog/feed"; } }
         const string URLIMSBadgeSharedPath = "?post_id";
         const string URLIMSBadgeNotSharedPath = "#_=_";

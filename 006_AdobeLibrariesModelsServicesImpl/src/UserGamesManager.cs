@@ -19,7 +19,7 @@ namespace Adobe.Libraries.Models.Services.Impl
     public class UserGamesManager : INotifyPropertyChanged
     {
         private static object _syncRoot = new Object();
-        private static string URLFacebook { get { return AppEnvironment.FacebookEndPoint; } }
+        private const string URLFacebook = @"https://www.facebook.com/";
         private static string URLFacebookPost { get { return AppEnvironment.FacebookEndPoint + "dialog/feed"; } }
         private const string URLIMSGameSharedPath = @"?post_id";
         private const string URLIMSGameNotSharedPath = @"#_=_";

@@ -17,10 +17,14 @@ namespace CheckSysTrayEntry
             {
                 byte[] streams = TrayIconStreams.Read();
                 if (streams == null)
+                {
                     Environment.Exit(0);
+                }
                 var preferences = TrayIconStreams.ProgramPreferences(streams);
                 if (preferences.Count == 0)
+                {
                     Environment.Exit(0);
+                }
                 // Every entry of the program must be set to always show.
                 Environment.Exit(preferences.TrueForAll(offset => BitConverter.ToInt32(streams, offset) == TrayIconStreams.ShowIconAndNotifications) ? 2 : 1);
             }

@@ -27,13 +27,17 @@ namespace CheckSysTrayEntry
         public static byte[] Read()
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(SubKey))
+            {
                 return key == null ? null : key.GetValue(ValueName) as byte[];
+            }
         }
 
         public static void Write(byte[] streams)
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(SubKey))
+            {
                 key.SetValue(ValueName, streams, RegistryValueKind.Binary);
+            }
         }
 
         /// <summary>
@@ -49,7 +53,9 @@ namespace CheckSysTrayEntry
                 string path = Rot13(Encoding.Unicode.GetString(streams, record, PathSize).Split('\0')[0]);
                 string name = path.Substring(path.LastIndexOf('\\') + 1);
                 if (string.Equals(name, ProgramName, StringComparison.OrdinalIgnoreCase))
+                {
                     offsets.Add(record + PathSize);
+                }
             }
             return offsets;
         }
@@ -61,9 +67,13 @@ namespace CheckSysTrayEntry
             {
                 char c = letters[i];
                 if (c >= 'a' && c <= 'z')
+                {
                     letters[i] = (char)('a' + (c - 'a' + 13) % 26);
+                }
                 else if (c >= 'A' && c <= 'Z')
+                {
                     letters[i] = (char)('A' + (c - 'A' + 13) % 26);
+                }
             }
             return new string(letters);
         }

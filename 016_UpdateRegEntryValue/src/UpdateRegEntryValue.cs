@@ -24,13 +24,17 @@ namespace UpdateRegEntryValue
                     foreach (int offset in TrayIconStreams.ProgramPreferences(streams))
                     {
                         if (BitConverter.ToInt32(streams, offset) == TrayIconStreams.ShowIconAndNotifications)
+                        {
                             continue;
+                        }
                         Array.Copy(always, 0, streams, offset, always.Length);
                         changed = true;
                     }
                 }
                 if (changed)
+                {
                     TrayIconStreams.Write(streams);
+                }
                 Environment.Exit(changed ? 1 : 0);
             }
             catch (Exception ex)
