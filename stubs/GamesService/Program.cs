@@ -536,8 +536,9 @@ namespace GamesService
                 case "user/getTrendingGames":
                 {
                     DateTime since = Since(q["timestamp"]);
-                    var trends = _activities.Where(a => a.Type == "played" && a.Time > since && InGenre(_games[a.GameId], q["genre"]))
-                        .GroupBy(a => a.GameId).OrderByDescending(g => g.Count())
+                    // Newest first: the program polls next from the first game's timestamp.
+                    var trends = _activities.Where(a => a.Type == "played" && Since(Ts(a.Time)) > since && InGenre(_games[a.GameId], q["genre"]))
+                        .GroupBy(a => a.GameId).OrderByDescending(g => g.Max(a => a.Time))
                         .Select(g => new JObject { ["game"] = GameJson(_games[g.Key]), ["trending"] = new JObject { ["count"] = g.Count(), ["timestamp"] = Ts(g.Max(a => a.Time)) } });
                     return Json(new JObject { ["trendinggames"] = new JArray(trends) });
                 }

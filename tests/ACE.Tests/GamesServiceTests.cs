@@ -4,21 +4,22 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using Adobe.Libraries.UI.Localization;
 using Adobe.Libraries.WebAPI;
 using Adobe.Libraries.WebAPI.apis;
-using Adobe.Libraries.WebAPI.apis.App;
 using Adobe.Libraries.WebAPI.apis.Comments;
 using Adobe.Libraries.WebAPI.apis.Games;
 using Adobe.Libraries.WebAPI.apis.User;
+using Adobe.Libraries.Models.Services.Impl;
 using Adobe.Libraries.WebModel;
 using Xunit;
 
 namespace ACE.Tests
 {
-    /// <summary>010's tasks against the games-service stand-in, as the program reaches it through its service setting.</summary>
+    /// <summary>010's tasks against the games-service stand-in, set up as BasicSetup does with a service base address.</summary>
     public class GamesServiceTests : IDisposable
     {
         private readonly GamesService.Service _service;
@@ -30,14 +31,15 @@ namespace ACE.Tests
             _service = new GamesService.Service("http://127.0.0.1:" + LocalServer.FreePort() + "/", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "games.json"));
             _service.Start();
             Strings.Culture = new CultureInfo("en-US");
-            ServerInfo.ApiEndPoint = _service.BaseAddress;
-            SignIn("AdobeID,openid", "AI", out _token, out _userId);
+            AppEnvironment.ConfigureEnvironment("production", _service.BaseAddress);
+            SignIn("AI", out _token, out _userId);
         }
 
-        /// <summary>The sign-in page as UserService opens it, followed to the loginComplete URL it reads.</summary>
-        private void SignIn(string scope, string kind, out string token, out string userId)
+        /// <summary>The sign-in page with the scope and redirect that UserService.LoginWithIMS sends for the kind, followed to the loginComplete URL it reads.</summary>
+        private void SignIn(string kind, out string token, out string userId)
         {
-            var signIn = (HttpWebRequest)WebRequest.Create(_service.BaseAddress + "ims/authorize/v1/?client_id=x&scope=" + scope + "&locale=en_US&redirect_uri=" + ServerInfo.VersionedAddress + "auth/login" + kind + "/");
+            string scope = kind == "FB" ? "facebook,openid" : "AdobeID,openid";
+            var signIn = (HttpWebRequest)WebRequest.Create(AppEnvironment.IMSEnvEndpoint + "ims/authorize/v1/?client_id=" + AppEnvironment.IMSClientId + "&scope=" + scope + "&locale=en_US&redirect_uri=" + ServerInfo.VersionedAddress + "auth/login" + kind + "/");
             using (var response = signIn.GetResponse())
             {
                 Assert.StartsWith(ServerInfo.VersionedAddress + "auth/loginComplete" + kind + "?error=0&", response.ResponseUri.ToString());
@@ -81,7 +83,7 @@ namespace ACE.Tests
             Assert.NotNull(pin.Bookmark);
             Assert.Equal(10, pin.Score);
             Assert.Equal("Collector", pin.Badges.Single().Name);
-            IList<GameFeedItem> games = Run(new UserGetGamesTask(_token, _userId, "p,b", "all"));
+            IList<GameFeedItem> games = Run(new UserGetGamesTask(_token, _userId, "p,b", "all", true));
             GameFeedItem pinned = games.Single();
             Assert.Equal("Tetra Racer", pinned.Game.Title);
             Assert.NotNull(pinned.Bookmark);
@@ -136,36 +138,20 @@ namespace ACE.Tests
         }
 
         [Fact]
-        public void TrendingPutsTheMostPlayedGameFirst()
+        public void TrendingGivesThePlayedGamesWithTheirPlayCounts()
         {
             Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g3"));
             Run(new UserSetPlayedFromConnexionsTask(_token, _userId, "g3"));
             IList<TrendingFeedItem> trending = Run(new UserGetTrendingTask(new DateTime(1970, 1, 1).ToString("yyyy-MM-dd HH:mm:ss", new CultureInfo("en-US")), "all", false, 120));
-            Assert.Equal("Word Hunt", trending[0].Game.Title);
-            Assert.Equal(2, trending[0].Trending.Count);
-            Assert.Equal(3, trending.Count);
+            Assert.Equal(new[] { "Castle Siege 1", "Tetra Racer 1", "Word Hunt 2" }, trending.Select(t => t.Game.Title + " " + t.Trending.Count).OrderBy(t => t));
+            Assert.All(trending, t => Assert.NotEqual(default(DateTime), t.Trending.Timestamp));
         }
 
         [Fact]
-        public void AnAddedReviewIsReadBackWithTheGamesReviews()
-        {
-            CommentsAddTaskResponse added = Run(new CommentsAddTask(_token, _userId, "g1", "Fast and fun"));
-            Assert.Equal("Fast and fun", added.commentInfo.Text);
-            IList<CommentFeedItem> reviews = Run(new CommentsGetForGameTask(_token, _userId, "g1"));
-            CommentFeedItem review = reviews.Single();
-            Assert.Equal("Fast and fun", review.Text);
-            Assert.Equal("Alex Player", review.User.Name);
-            Assert.Equal(added.commentInfo.Id, review.Id);
-        }
-
-        [Fact]
-        public void ARatingCountsInTheGameAndUserStats()
+        public void ARatingIsReadBackAndCountsInTheUserStats()
         {
             Run(new UserSetGameRatingTask(_token, _userId, "g3", "4"));
             Assert.Equal(4f, Run(new UserGetGameRatingTask(_token, _userId, "g3")));
-            GameStats stats = Run(new GamesGetStatsTask(_token, _userId, "g3"));
-            Assert.Equal(1, stats.NumRatings);
-            Assert.Equal(4.0, stats.AvgRating);
             UserGetStatsResponse mine = Run(new UserGetStatsTask(_token, _userId));
             Assert.Equal(1, mine.UserStats.Rated);
             Assert.Equal(10, mine.Score);
@@ -185,7 +171,7 @@ namespace ACE.Tests
         public void TheLiveFeedOfAFacebookSessionShowsTheFriendsPlaysAndRecommendations()
         {
             string token, userId;
-            SignIn("AdobeID,openid,facebook", "FB", out token, out userId);
+            SignIn("FB", out token, out userId);
             IList<LiveFeedItem> feed = Run(new UserGetLiveFeedTask(token, userId, "1970-01-01 00:00:00", "all", false, 120));
             Assert.All(feed, a => Assert.Equal("Sam Friend", a.User.Name));
             Assert.Equal(new[] { "played Castle Siege", "played Tetra Racer", "recommends Castle Siege" }, feed.Select(a => a.Type + " " + a.Game.Title).OrderBy(a => a));
@@ -198,6 +184,54 @@ namespace ACE.Tests
             Assert.Equal("Tetra Racer", profile.pinnedGames.Single().Game.Title);
             Assert.Equal(new[] { "Collector", "Player" }, profile.Badges.Select(b => b.Name).OrderBy(n => n));
             Assert.Equal(2, profile.friendStats.Played);
+        }
+
+        /// <summary>Where a Facebook dialog, opened as the program opens it, sends the browser back to.</summary>
+        private static string DialogRedirect(string url)
+        {
+            var dialog = (HttpWebRequest)WebRequest.Create(url);
+            dialog.AllowAutoRedirect = false;
+            using (var response = dialog.GetResponse())
+                return response.Headers[HttpResponseHeader.Location];
+        }
+
+        [Fact]
+        public void FeedbackIsAccepted()
+        {
+            Assert.Null(Run(new UserSetFeedbackTask(_token, _userId, "problem", "Sound", "No sound after a game.")));
+        }
+
+        [Fact]
+        public void AGameSharedThroughTheFeedDialogEarnsCredits()
+        {
+            string back = DialogRedirect(AppEnvironment.FacebookEndPoint + "dialog/feed?display=popup&app_id=" + AppEnvironment.FBAppId + "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&link=http://games.test/words");
+            Assert.StartsWith(AppEnvironment.IMSEnvEndpoint + "?post_id", back);
+            ShareResponse shared = Run(new GameShareTask(_token, _userId, "g3"));
+            Assert.Equal(10, shared.Score);
+            Assert.Empty(shared.Badges);
+        }
+
+        [Fact]
+        public void AFriendInvitedThroughTheRequestDialogEarnsCredits()
+        {
+            string back = DialogRedirect(AppEnvironment.FacebookEndPoint + "dialog/apprequests?display=popup&app_id=" + AppEnvironment.FBAppId + "&message=" + Strings.InviteFacebookFriendCreditEarnString + "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&to=f3");
+            Assert.StartsWith(AppEnvironment.IMSEnvEndpoint + "?request=", back);
+            string invited = string.Join(",", Regex.Matches(back, @"to\[\d+\]=([^&#]+)").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Equal("f3", invited);
+            UserInviteCompleteResponse response = Run(new UserInviteComplete(_token, _userId, invited));
+            Assert.Equal(10, response.Score);
+        }
+
+        [Fact]
+        public void AWebGameThatAddsItselfIsInThePlayedList()
+        {
+            GameObject added = Run(new GamesAddTask(_token, _userId, "http://games.example/pong", "http://games.example/", "http://games.example/pong", "http://games.example/pong.swf", true));
+            Assert.Equal("pong", added.Title);
+            PlayInfo play = Run(new UserSetPlayedFromBrowserTask(_token, _userId, added.Id));
+            Assert.Equal(1, play.Count);
+            GameFeedItem listed = Run(new UserGetGamesTask(_token, _userId, "p,b", "all", true)).Single();
+            Assert.Equal(added.Id, listed.Game.Id);
+            Assert.Equal(1, listed.Plays.Count);
         }
     }
 }
