@@ -150,7 +150,8 @@ namespace ACE.Tests
         [Fact]
         public void ARatingIsReadBackAndCountsInTheUserStats()
         {
-            Run(new UserSetGameRatingTask(_token, _userId, "g3", "4"));
+            UserSetGameRatingTaskResponse rated = Run(new UserSetGameRatingTask(_token, _userId, "g3", "4"));
+            Assert.Equal(10, rated.Score);
             Assert.Equal(4f, Run(new UserGetGameRatingTask(_token, _userId, "g3")));
             UserGetStatsResponse mine = Run(new UserGetStatsTask(_token, _userId));
             Assert.Equal(1, mine.UserStats.Rated);
