@@ -7,13 +7,13 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
+using Adobe.Libraries.Models.Services.Impl;
 using Adobe.Libraries.UI.Localization;
 using Adobe.Libraries.WebAPI;
 using Adobe.Libraries.WebAPI.apis;
 using Adobe.Libraries.WebAPI.apis.Comments;
 using Adobe.Libraries.WebAPI.apis.Games;
 using Adobe.Libraries.WebAPI.apis.User;
-using Adobe.Libraries.Models.Services.Impl;
 using Adobe.Libraries.WebModel;
 using Xunit;
 
