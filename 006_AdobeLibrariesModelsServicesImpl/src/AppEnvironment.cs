@@ -45,7 +45,7 @@ namespace Adobe.Libraries.Models.Services.Impl
         /// </summary>
         public const int ProductionShowNotificationForLoggedOutUserInterval = 72;
 
-        public const string ProductionAppUpdateEndPoint = "http://download.vendor.example/pub/playpanel/win/versioninfo.xml";
+        public const string ProductionAppUpdateEndPoint = "https://download.vendor.example/pub/playpanel/win/versioninfo.xml";
         /// <summary>
         /// 10*60*1000 = 600000 ms, which is ten minutes. Staging and test use 30*1000 = 30 seconds.
         /// </summary>

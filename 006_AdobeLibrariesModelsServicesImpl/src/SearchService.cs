@@ -110,12 +110,11 @@ namespace Adobe.Libraries.Models.Services.Impl
                 List<GameObject> gameObjectList = RemoveDuplicateGames(e.DataItems);
                 foreach (GameObject gameObject in gameObjectList)
                 {
-                    var added = false;
-                    // Games are shared through GameCollection. When the game already existed, its
-                    // fields are refreshed from the search result below, so other views holding
-                    // the same instance see the new data.
-                    var game = GameCollection.Instance.GetOrAddGame(gameObject.Id, out added, true);
-                    if (!added)
+                    var exists = false;
+                    // Games are shared through GameCollection. A game it did not hold yet is
+                    // filled from the search result below; one it held keeps its data.
+                    var game = GameCollection.Instance.GetOrAddGame(gameObject.Id, out exists, true);
+                    if (!exists)
                     {
                         game.Title = gameObject.Title;
                         game.LongTitle = gameObject.LongTitle;

@@ -174,6 +174,14 @@ namespace Adobe.Libraries.UI.ViewModels
             });
             FilterGames(popularList);
 
+            // FeatureCleanup keeps the featured and popular slots, so they are emptied here: a slot
+            // past this batch's count would otherwise keep a game that is no longer listed.
+            for (int index = 0; index < MAXCOUNT * 2; index += 4)
+            {
+                discoverList[index] = null;
+                discoverList[index + 1] = null;
+            }
+
             // Featured items go to every fourth slot starting at 0 and popular items to every
             // fourth slot starting at 1. Any item past the 50th of each kind is dropped.
             for (int index = 0, inc = 0; index < featuredList.Count && inc < MAXCOUNT * 2; index++, inc += 4)

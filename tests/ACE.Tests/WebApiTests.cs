@@ -17,7 +17,8 @@ namespace ACE.Tests
             {
                 Strings.Culture = new CultureInfo("en-US");
                 ServerInfo.ApiEndPoint = server.BaseAddress;
-                server.Reply = "{\"usergames\":[{\"game\":{\"id\":\"g1\",\"title\":\"Tetra\"},\"featured\":{\"rank\":1}}]}";
+                // An object the parser has no entry for, before the list, and an ISO-8601 timestamp.
+                server.Reply = "{\"notice\":{\"text\":\"x\"},\"usergames\":[{\"game\":{\"id\":\"g1\",\"title\":\"Tetra\"},\"featured\":{\"rank\":1},\"bookmarked\":{\"timestamp\":\"2026-12-15T10:20:30Z\"}}]}";
                 var done = new ManualResetEvent(false);
                 System.Collections.Generic.IList<GameFeedItem> games = null;
                 // The call as GameFeed.FetchData makes it.
@@ -27,6 +28,7 @@ namespace ACE.Tests
                 Assert.Contains("GET /1.5/user/getGames//?clientid=&token=&userid=&categoryIDList=&orderBy=&types=f%2ch&genre=all&webGLRestriction=True&numMinutesBack=60&numItems=5", server.WaitFor());
                 Assert.Equal("Tetra", games[0].Game.Title);
                 Assert.NotNull(games[0].Featured);
+                Assert.Equal(new System.DateTime(2026, 12, 15, 10, 20, 30), games[0].Bookmark.Timestamp);
             }
         }
     }

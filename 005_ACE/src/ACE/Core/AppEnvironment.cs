@@ -18,7 +18,7 @@ namespace ACE.Core
 
         public const string ProductionApiEndPoint = "https://games-api.example/";
 
-        public const string ProductionAppUpdateEndPoint = "http://downloads.example/pub/playpanel/win/versioninfo.xml";
+        public const string ProductionAppUpdateEndPoint = "https://downloads.example/pub/playpanel/win/versioninfo.xml";
         /// <summary>
         /// Interval values are environment-specific and are read through the properties below only
         /// after ConfigureEnvironment has run.

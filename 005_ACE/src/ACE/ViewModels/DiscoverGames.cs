@@ -111,6 +111,14 @@ namespace ACE.ViewModels
 
             FilterGames(popularGame);
 
+            // Cleanup keeps the featured and popular slots, so they are emptied here: a slot past
+            // this refresh's count would otherwise keep a game that is no longer listed.
+            for (int i = 0; i < MAXCOUNT * 2; i += 4)
+            {
+                discoverList[i] = null;
+                discoverList[i + 1] = null;
+            }
+
             // At most 50 featured games fit, because i2 stops at 200 while stepping by 4. Any
             // extra games are dropped.
             for (int i1 = 0, i2 = 0; i1 < featuredGame.Count && i2 < MAXCOUNT * 2; i1++, i2 += 4)

@@ -39,14 +39,14 @@ namespace ACE.ViewModels
             
             foreach( GameFeedItem item in e.DataItems )
             {
-                bool isNew = false;
+                bool exists = false;
                 // GetOrAddGame returns the one shared entry for this id, so games repeated across
                 // feeds update the same object.
-                GameItem gameItem = GameCollection.Instance.GetOrAddGame( item.Game.Id, out isNew );
+                GameItem gameItem = GameCollection.Instance.GetOrAddGame( item.Game.Id, out exists );
            
-                // The game's fields are copied only when the catalogue already held an entry for
-                // this id.
-                if( isNew == false )
+                // The game's fields are copied only when the catalogue held no entry for this id
+                // before.
+                if( exists == false )
                 {
                     gameItem.Title = item.Game.Title;
                     gameItem.LongTitle = item.Game.LongTitle;

@@ -829,7 +829,7 @@ namespace ACE.ViewModels
             }
 
             // Retrieve the stats for the game for this logged in user
-            GamesGetStatsTask getStatsTask = new GamesGetStatsTask(SessionManager.Instance.Token, User.Instance.Info.Id, this.Id);
+            GamesGetStatsTask getStatsTask = new GamesGetStatsTask(SessionManager.Instance.Token, current != null ? current.Id : null, this.Id);
             getStatsTask.Execute(
                 stats =>
                 {

@@ -33,15 +33,14 @@ namespace ACE.ViewModels
             //collection so we want to keep this new added item instead
             if ( prevent == false )
             {
-                // The scan stops at the first entry with the same id, whether that is the new item
-                // itself or an older copy.
+                // The scan passes over the new item itself and stops at the first older copy.
                 for ( int i = 0 ; i < this.Items.Count ; i++ )
                 {
                     if ( this.Items [ i ].Id == item.Id )
                     {
                         if ( i == index )
                         {
-                            break;
+                            continue;
                         }
                         else
                         {

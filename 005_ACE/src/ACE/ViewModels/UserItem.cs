@@ -59,11 +59,11 @@ namespace ACE.ViewModels
 			{
 				_name = value;
 
-				// A null name also clears FirstName and returns before the "Name" change is
-				// raised.
+				// A null name also clears FirstName.
 				if (Name == null)
 				{
 					FirstName = null;
+					OnPropertyChanged("Name");
 					return;
 				}
 
@@ -220,6 +220,7 @@ namespace ACE.ViewModels
 				catch (UriFormatException)
 				{
 					_imageUri = _defaultImageUri;
+					_image = null;
 				}
 
 				OnPropertyChanged("IconURL");
@@ -237,7 +238,7 @@ namespace ACE.ViewModels
 			{
 				if(_image == null)
 				{
-					_image = new BitmapImage(_imageUri);
+					_image = new BitmapImage(_imageUri ?? _defaultImageUri);
 				}
 				return _image;
 			}

@@ -24,6 +24,7 @@ namespace ACE.Views
 
         private void ReportButtonClick(object sender, RoutedEventArgs e)
         {
+            _type = null;
             // The radio buttons share one group, so at most one of these checks matches. IsChecked
             // is a nullable bool, so null is tested before the cast.
             if (Deflamation.IsChecked != null && (bool)Deflamation.IsChecked) _type = "defamation";

@@ -231,6 +231,11 @@ namespace ACE.Views
             }
 
             SingleInstance();
+            // SingleInstance has closed this window when another copy runs.
+            if (IsQuitting)
+            {
+                return;
+            }
             Notification.Instance.Changed += ShowNotificationMessage;
             isUserSettingsSetFromServer = false;
             // The close timer must exist before IsWindowPinned is set below, because that setter

@@ -63,6 +63,8 @@ namespace ACE.Core.webapis {
 
             Dictionary<string, object> namedObjects = null;
             JsonTextReader jr = new JsonTextReader(tr);
+            // Timestamps stay strings for ParseTimestamp, ISO-8601 ones included.
+            jr.DateParseHandling = DateParseHandling.None;
             // Transform is instance state that every nested parser reads. One ResponseParser
             // should therefore run a single Parse at a time, and each call replaces the transform
             // left by the previous call. With no transform given, values pass through unchanged.
@@ -71,8 +73,8 @@ namespace ACE.Core.webapis {
 
             // Advance reader to next token.
             while (!done && jr.Read()) {
-                // Any exception raised while handling one token ends up here, and the loop moves
-                // on to the next token from wherever the reader stopped.
+                // Any exception raised while handling one token ends up here. The rest of the
+                // value that failed is skipped, so the loop goes on with the next top-level property.
                 try {
                     switch (jr.TokenType) {
                         // Only the opening brace of the top-level object reaches this loop,
@@ -99,6 +101,11 @@ namespace ACE.Core.webapis {
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                     }
                 } catch (Exception) {
+                    if (jr.TokenType == JsonToken.PropertyName) {
+                        jr.Skip();
+                    }
+                    while (jr.Depth > 1 && jr.Read()) {
+                    }
                 }
             }
 
@@ -959,8 +966,6 @@ namespace ACE.Core.webapis {
                                     break;
                                 case "numRatings":
                                     gameStatsObj.NumRatings = (ParseInteger(jr) as int?) ?? 0;
-                                    gameStatsObj.MinRating = gameStatsObj.NumRatings;
-                                    gameStatsObj.MaxRating = gameStatsObj.NumRatings;
                                     break;
                                 // Only averageRating uses ParseDecimal. The other stats are
                                 // integers.

@@ -24,11 +24,11 @@ namespace Adobe.Libraries.UI.Views
         }
 
         /// <summary>
-        /// If several boxes are checked, the last one tested wins. With none checked, _type keeps
-        /// the previous click's value, or null on the first click.
+        /// If several boxes are checked, the last one tested wins. With none checked, _type is null.
         /// </summary>
         private void ReportButtonClick(object sender, RoutedEventArgs e)
         {
+            _type = null;
             if (Defamation.IsChecked == true)
                 _type = "defamation";
             if (Offensive.IsChecked == true)

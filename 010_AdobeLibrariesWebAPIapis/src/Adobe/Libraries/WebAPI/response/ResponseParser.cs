@@ -91,6 +91,8 @@ namespace Adobe.Libraries.WebAPI.response
         {
             Dictionary<string, object> dictionary = null;
             JsonTextReader jsonTextReader = new JsonTextReader(tr);
+            // Timestamps stay strings for ParseTimestamp, ISO-8601 ones included.
+            jsonTextReader.DateParseHandling = DateParseHandling.None;
             // Identity transform when none is given, so the Transform(...) calls in the parsers
             // never need a null check.
             Transform = ((transform != null) ? transform : new Func<string, object, object>((string key, object value) => value));
@@ -125,6 +127,15 @@ namespace Adobe.Libraries.WebAPI.response
                 }
                 catch (Exception)
                 {
+                    // The rest of the value that failed is skipped, so the loop goes on with the
+                    // next top-level property.
+                    if (jsonTextReader.TokenType == JsonToken.PropertyName)
+                    {
+                        jsonTextReader.Skip();
+                    }
+                    while (jsonTextReader.Depth > 1 && jsonTextReader.Read())
+                    {
+                    }
                 }
             }
             return dictionary;
@@ -1484,9 +1495,8 @@ namespace Adobe.Libraries.WebAPI.response
         }
 
         /// <summary>
-        /// Search result wrapper. found and start are read and discarded. The method returns as
-        /// soon as the "hit" array is parsed, leaving any later properties of this object unread by
-        /// this method. Without "hit" it returns null.
+        /// Search result wrapper. found and start are read and discarded, and the object is read
+        /// to its end. Without "hit" it returns null.
         /// </summary>
         private IList<GameObject> ParseGameSearchResults(JsonReader jr)
         {
@@ -1494,6 +1504,7 @@ namespace Adobe.Libraries.WebAPI.response
             {
                 return null;
             }
+            IList<GameObject> hits = null;
             bool flag = false;
             while (!flag && jr.Read())
             {
@@ -1516,7 +1527,8 @@ namespace Adobe.Libraries.WebAPI.response
                                         // Each hit element goes through ParseGameSearchHit via the
                                         // "hit" map entry. Hits whose fields were absent come back
                                         // null and are dropped by ParseList.
-                                        return ParseList<GameObject>(jr, "hit");
+                                        hits = ParseList<GameObject>(jr, "hit");
+                                        continue;
                                 }
                             }
                             jr.Skip();
@@ -1529,7 +1541,7 @@ namespace Adobe.Libraries.WebAPI.response
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                 }
             }
-            return null;
+            return hits;
         }
 
         /// <summary>
