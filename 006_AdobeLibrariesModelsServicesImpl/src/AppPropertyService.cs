@@ -748,10 +748,9 @@ namespace Adobe.Libraries.Models.Services.Impl
             }
             set
             {
-                // The event always reports WindowState.Normal as the old value, whatever the
-                // previous state was.
+                System.Windows.WindowState oldValue = _windowState;
                 _windowState = value;
-                NotifyPropertyChanged("WindowState", WindowState.Normal, value);
+                NotifyPropertyChanged("WindowState", oldValue, value);
             }
         }
 
@@ -941,6 +940,8 @@ namespace Adobe.Libraries.Models.Services.Impl
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                // The startup behaviour is unchanged, and so is the preference.
+                _startUpLaunch = !startUpLaunch;
             }
         }
     }

@@ -153,11 +153,11 @@ namespace Adobe.Libraries.Models.Services.Impl
 			if (AuthInfo.Instance.UserID == null)
 			{
 				s.prop2 = "logged-out";
+				s.prop3 = "";
 			}
 			else
 			{
-				// prop3 is set only for logged-in users and is never cleared. A logged-out hit
-				// sent later still carries the last sign-in type.
+				// prop3, the sign-in type, is sent for logged-in users only.
 				s.prop2 = "logged-in";
                 // Any session type other than "AI" is reported as Facebook.
                 if (AppPropertyService.Instance.SessionType == "AI")
@@ -276,11 +276,14 @@ namespace Adobe.Libraries.Models.Services.Impl
         private static string GetOSFriendlyName()
         {
             string result = string.Empty;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-            foreach (ManagementObject os in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+            using (ManagementObjectCollection oses = searcher.Get())
             {
-                result = os["Caption"].ToString();
-                break;
+                foreach (ManagementObject os in oses)
+                {
+                    result = os["Caption"].ToString();
+                    break;
+                }
             }
             return result;
         }

@@ -154,15 +154,16 @@ namespace Adobe.Libraries.Models.Services.Impl
 
             byte[] decryptedToken = null;
             byte[] decryptedUserId = null;
-            // The decrypt calls are outside the try, so a corrupt or foreign-user file throws to
-            // the caller.
+            // A file that this Windows user can't decrypt is read as no saved session.
             if (token != "" && userId != "")
             {
                 decryptedToken = Unprotect(Convert.FromBase64String(token));
-                Token = System.Text.Encoding.UTF8.GetString(decryptedToken, 0, decryptedToken.Length);
                 decryptedUserId = Unprotect(Convert.FromBase64String(userId));
-                UserID = System.Text.Encoding.UTF8.GetString(decryptedUserId, 0, decryptedUserId.Length);
-               
+                if (decryptedToken != null && decryptedUserId != null)
+                {
+                    Token = System.Text.Encoding.UTF8.GetString(decryptedToken, 0, decryptedToken.Length);
+                    UserID = System.Text.Encoding.UTF8.GetString(decryptedUserId, 0, decryptedUserId.Length);
+                }
             }
             else if(AppPropertyService.Instance.SessionType == SessionType.TM.ToString() && AppPropertyService.Instance.FBEnabled == false)
               {

@@ -27,7 +27,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                     // The window is closed only at run time, and only after setRootWindow has been
                     // called.
                     if (!this.DesignMode)
-                        if (m.WParam.ToInt32() == WM_DESTROY)
+                        if ((m.WParam.ToInt32() & 0xFFFF) == WM_DESTROY)
                             if (rootWindow != null)
                                 rootWindow.Close(); //close the browser window once user close the browser control
 

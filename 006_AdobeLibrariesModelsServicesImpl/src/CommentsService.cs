@@ -66,8 +66,8 @@ namespace Adobe.Libraries.Models.Services.Impl
             bool isNew = false;
             GameItem game = GameCollection.Instance.GetOrAddGame(gameId, out isNew, false);
             if (!isNew) return;
-            // The interval is compared against the seconds component of the elapsed TimeSpan.
-            if ((DateTime.Now - game.commentsLoadTimeStamp).Seconds > AppEnvironment.CommentsFeedUpdateInterval)
+            // The reviews are loaded again only when the interval (in seconds) has passed.
+            if ((DateTime.Now - game.commentsLoadTimeStamp).TotalSeconds < AppEnvironment.CommentsFeedUpdateInterval)
                 return;
             // The timestamp is stamped before any request is sent, so a second call within the
             // interval returns early even while these requests are in flight.
@@ -141,9 +141,8 @@ namespace Adobe.Libraries.Models.Services.Impl
             bool isNew = false;
             GameItem game = GameCollection.Instance.GetOrAddGame(gameId, out isNew, false);
             if (!isNew) return;
-            // The rating is sent as text using the current culture's number format, for example
-            // 4.5 or 4,5.
-            UserSetGameRatingTask setRating = new UserSetGameRatingTask(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, game.Id, rating.ToString(), false);
+            // The rating is sent as text with a decimal point whatever the culture, for example 4.5.
+            UserSetGameRatingTask setRating = new UserSetGameRatingTask(AuthInfo.Instance.Token, AuthInfo.Instance.UserID, game.Id, rating.ToString(System.Globalization.CultureInfo.InvariantCulture), false);
             setRating.Execute((UserSetGameRatingTaskResponse setGameRatingTaskResponse) =>
             {
                 var items = new List<float>();

@@ -63,8 +63,8 @@ namespace Adobe.Libraries.Models.Services.Impl
                             try
                             {
                                 // Each row of "data" becomes one FriendItem. FbId is the
-                                // dictionary key, so a repeated id makes Add throw, and the catch
-                                // below then drops the whole batch without raising any event.
+                                // dictionary key, so a repeated id keeps the last row. A reply that
+                                // can't be read raises DataError.
                                 var responseObj = args.GetResultData();
                                 var result = new ResponseParser().Parse(new StringReader(responseObj.ToString()));
                                 List<FriendFeedItem> friendFeedItemList = result["data"] as List<FriendFeedItem>;
@@ -72,14 +72,13 @@ namespace Adobe.Libraries.Models.Services.Impl
                                 var friendList = new List<FriendItem>();
                                 foreach (var friendFeed in friendFeedItemList)
                                 {
-                                    // CurrentLocation is dereferenced directly, so every row must
-                                    // carry a location object.
+                                    // A row without a location gets no city or country.
                                     FriendItem friendItem = new FriendItem(friendFeed.Name, friendFeed.FbId, friendFeed.FbUserName, friendFeed.FirstName,
-                                        friendFeed.ImageUrl, friendFeed.CurrentLocation.City, friendFeed.CurrentLocation.Country, friendFeed.IsPlayPanelUser);
+                                        friendFeed.ImageUrl, friendFeed.CurrentLocation == null ? null : friendFeed.CurrentLocation.City, friendFeed.CurrentLocation == null ? null : friendFeed.CurrentLocation.Country, friendFeed.IsPlayPanelUser);
                                     friendList.Add(friendItem);
                                     // FBId - key
 
-                                    FriendCollection.Add(friendItem.FbId, friendItem);
+                                    FriendCollection[friendItem.FbId] = friendItem;
 
                                 }
 
@@ -89,7 +88,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                             }
                             catch (Exception)
                             {
-
+                                OnDataError(new DataErrorEventArgs());
                             }
                         };
 
@@ -104,6 +103,7 @@ namespace Adobe.Libraries.Models.Services.Impl
 
                 }, (httpStatusCode) =>
                 {
+                    MessageBarService.Instance.HandleHTTPError(httpStatusCode);
                 });
             }
         }
@@ -382,9 +382,9 @@ namespace Adobe.Libraries.Models.Services.Impl
         }
 
         /// <summary>
-        /// Splits the redirect on "]=". Middle pieces lose their last 5 characters ("&amp;to[N")
+        /// Splits the redirect on "]=". Middle pieces lose their "&amp;to[N" from the last "&amp;" on,
         /// and the last piece loses 4 ("#_=_"). Example: "...&amp;to[0]=111&amp;to[1]=222#_=_"
-        /// gives "111,222". Trimming a fixed 5 only fits single-digit indices.
+        /// gives "111,222".
         /// </summary>
         private string getInvitedFriendIds(string str)
         {
@@ -393,7 +393,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             string[] tempArray = System.Text.RegularExpressions.Regex.Split(str, qString);
             for (int i = 1; i < tempArray.Count() - 1; i++)
              {
-             result = result + tempArray[i].Substring(0, tempArray[i].Length - 5) + ",";
+             result = result + tempArray[i].Substring(0, tempArray[i].LastIndexOf('&')) + ",";
             }
             result = result + tempArray[tempArray.Count() - 1].Substring(0, tempArray[tempArray.Count() - 1].Length - 4 );
 

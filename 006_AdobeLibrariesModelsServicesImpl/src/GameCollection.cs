@@ -20,14 +20,14 @@ namespace Adobe.Libraries.Models.Services.Impl
         private static volatile GameCollection _instance;
         private static Object _syncRoot = new Object();
         //ConcurrentDictionary is slower, regular dictionary should be good enough if not adding/removing (indirectly editing) it from multiple threads
-        private Dictionary<int, GameItem> myCollection;
+        private Dictionary<string, GameItem> myCollection;
         private System.Timers.Timer _timer;
         static ReaderWriterLockSlim _cleanLock = new ReaderWriterLockSlim();
 
         private GameCollection()
         {
 
-            myCollection = new Dictionary<int, GameItem>();
+            myCollection = new Dictionary<string, GameItem>();
         }
 
         public static GameCollection Instance
@@ -51,17 +51,17 @@ namespace Adobe.Libraries.Models.Services.Impl
         {
             exists = false;
             GameItem val = null;
-            if (myCollection.ContainsKey(gameId.GetHashCode()))
+            if (myCollection.ContainsKey(gameId))
             {
                 exists = true;
-                { val = (GameItem)myCollection[gameId.GetHashCode()]; }
+                { val = (GameItem)myCollection[gameId]; }
             }
             else
             {
              if (addFlag)
                 {
                 val = new GameItem(gameId);
-                myCollection[gameId.GetHashCode()] = val;
+                myCollection[gameId] = val;
                 }
             }
             
@@ -76,7 +76,7 @@ namespace Adobe.Libraries.Models.Services.Impl
         private void Eviction(System.Object source, ElapsedEventArgs e)
         {
             GameItem game;
-            foreach (int key in new List<int>(myCollection.Keys))
+            foreach (string key in new List<string>(myCollection.Keys))
             {
                 game = (GameItem)myCollection[key];
 

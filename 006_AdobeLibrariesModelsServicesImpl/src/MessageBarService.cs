@@ -42,9 +42,9 @@ namespace Adobe.Libraries.Models.Services.Impl
             CallbackDelegate<Adobe.Libraries.UI.Models.ErrorItem> callback=this.Callback;
             if(Application.Current!=null)
             {
-                // Dispatcher.Invoke is synchronous, so the caller waits while holding syncLock.
-                // With no Application the event is dropped without any message.
-                Application.Current.Dispatcher.Invoke(callback, new object[] { e, h }); //make sure all the event handlers are called on the UI thread to prevent threading issues
+                // BeginInvoke does not wait, so a caller holding syncLock never waits on the UI
+                // thread. With no Application the event is dropped without any message.
+                Application.Current.Dispatcher.BeginInvoke(callback, new object[] { e, h }); //make sure all the event handlers are called on the UI thread to prevent threading issues
             }
         }
         /// <summary>
@@ -163,8 +163,8 @@ namespace Adobe.Libraries.Models.Services.Impl
                     errorItem.IsBannerErrorVisible = true;
                     errorItem.BannerDisplayTimeInMS = bannerDisplayTimeInMS;
 
-                    // Error banners always go out with showImmediate set to true.
-                    var args = new MessageAvailableEventArgs<ErrorItem>(true, true);
+                    // Error banners are in-app banners, not immediate system tray notifications.
+                    var args = new MessageAvailableEventArgs<ErrorItem>(true);
                     args.DataItems = errorItem;
                     OnDataAvailable(args);
                 }
@@ -241,14 +241,15 @@ namespace Adobe.Libraries.Models.Services.Impl
                     AppPropertyService.Instance.MultipleLogin = true;
 
                     CallbackDelegate theCallback = this.Callback;
-                    // The notice's Callback sets this to false, and it is set to true again after
-                    // the notice, so minimise-to-tray is restored once the dialog closes.
+                    // The notice's Callback sets this to false, and the user's own value is set
+                    // again after the notice, once the dialog closes.
+                    bool minimizeToSystemTrey = AppPropertyService.Instance.MinimizeToSystemTrey;
                     AppPropertyService.Instance.MinimizeToSystemTrey = true;
                     if (Application.Current != null)
                     {
                         Application.Current.Dispatcher.Invoke(theCallback); //make sure all the event handlers are called on the UI thread to prevent threading issues
                     }
-                    AppPropertyService.Instance.MinimizeToSystemTrey = true;
+                    AppPropertyService.Instance.MinimizeToSystemTrey = minimizeToSystemTrey;
                     _logoutDialogIsVisible = false;
                 }
             }

@@ -104,8 +104,12 @@ namespace Adobe.Libraries.Models.Services.Impl
             {
                 playSound();
             }
-            // Each pop-up gets its own one-shot 4000 ms timer. An older timer can still fire and
-            // close the newer pop-up early.
+            // Each pop-up gets its own one-shot 4000 ms timer. The older one is disposed, so it
+            // can't close the newer pop-up early.
+            if (_notificationMessageBartimer != null)
+            {
+                _notificationMessageBartimer.Dispose();
+            }
             _notificationMessageBartimer = new System.Timers.Timer(4000);
             _notificationMessageBartimer.Enabled = true;
             _notificationMessageBartimer.Elapsed +=

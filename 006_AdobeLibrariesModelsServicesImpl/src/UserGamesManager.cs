@@ -359,7 +359,7 @@ namespace Adobe.Libraries.Models.Services.Impl
 
             gameSetBookmarkTask.Execute(bookmark =>
                         {
-                            if (bookmark != null)
+                            if (bookmark != null && bookmark.Bookmark != null)
                             {
                                 gameItem.SetBookmarkClient(bookmark.Bookmark.Timestamp);
                                 gameItem.IsNew = false;

@@ -283,7 +283,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                 {
                     if (mode == "auto")
                     {
-                        AutoLoginHandler(userInfo.Id);
+                        AutoLoginHandler(userInfo == null ? null : userInfo.Id);
                     }
                     else
                     {

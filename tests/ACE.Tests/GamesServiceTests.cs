@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using Adobe.Libraries.Models.Services.Impl;
@@ -215,10 +214,14 @@ namespace ACE.Tests
         [Fact]
         public void AFriendInvitedThroughTheRequestDialogEarnsCredits()
         {
-            string back = DialogRedirect(AppEnvironment.FacebookEndPoint + "dialog/apprequests?display=popup&app_id=" + AppEnvironment.FBAppId + "&message=" + Strings.InviteFacebookFriendCreditEarnString + "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&to=f3");
+            // Eleven friends, so the redirect's indices reach two digits.
+            string friends = string.Join(",", Enumerable.Range(3, 11).Select(i => "f" + i));
+            string back = DialogRedirect(AppEnvironment.FacebookEndPoint + "dialog/apprequests?display=popup&app_id=" + AppEnvironment.FBAppId + "&message=" + Strings.InviteFacebookFriendCreditEarnString + "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&to=" + friends);
             Assert.StartsWith(AppEnvironment.IMSEnvEndpoint + "?request=", back);
-            string invited = string.Join(",", Regex.Matches(back, @"to\[\d+\]=([^&#]+)").Cast<Match>().Select(m => m.Groups[1].Value));
-            Assert.Equal("f3", invited);
+            // The ids as FriendFeed's navigation handler reads them from the redirect.
+            var feed = (FriendFeed)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(FriendFeed));
+            string invited = (string)typeof(FriendFeed).GetMethod("getInvitedFriendIds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(feed, new object[] { back });
+            Assert.Equal(friends, invited);
             UserInviteCompleteResponse response = Run(new UserInviteComplete(_token, _userId, invited));
             Assert.Equal(10, response.Score);
         }

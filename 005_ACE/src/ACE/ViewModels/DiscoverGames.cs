@@ -81,10 +81,10 @@ namespace ACE.ViewModels
         {
             List<GameItem> featuredGame = new List<GameItem>();
             List<GameItem> popularGame = new List<GameItem>();
-            IEnumerator<KeyValuePair<int, GameItem>> it = GameCollection.Instance.GetEnumerator();
+            IEnumerator<KeyValuePair<string, GameItem>> it = GameCollection.Instance.GetEnumerator();
             while (it.MoveNext())
             {
-                KeyValuePair<int, GameItem> kvp = (KeyValuePair<int, GameItem>)(it.Current);
+                KeyValuePair<string, GameItem> kvp = (KeyValuePair<string, GameItem>)(it.Current);
                 GameItem gameItem = kvp.Value;
                 if (gameItem.IsFeatured)
                 {

@@ -12,7 +12,7 @@ namespace ACE.ViewModels
 
 		private GameCollection()
 		{
-			myCollection = new Dictionary<int, GameItem>();
+			myCollection = new Dictionary<string, GameItem>();
 		}
 
 		public static GameCollection Instance
@@ -40,42 +40,38 @@ namespace ACE.ViewModels
 		#region Public methods
 
 		/// <summary>
-		/// exists is true when an entry was already stored under this id's hash, false when one was
+		/// exists is true when an entry was already stored under this id, false when one was
 		/// just created.
 		/// </summary>
 		public GameItem GetOrAddGame(string gameId, out bool exists)
 		{
 			// test if the list contains the key
-			if (myCollection.ContainsKey(gameId.GetHashCode()))
+			if (myCollection.ContainsKey(gameId))
 				exists = true;
 			else
 			{
-				// Keys are the hash of the id string, so two ids with equal hash codes share one
-				// entry and the first GameItem is returned for both.
-				myCollection[gameId.GetHashCode()] = new GameItem(gameId);
+				myCollection[gameId] = new GameItem(gameId);
 				exists = false;
 			}
 
 			// return obj
-			return myCollection[gameId.GetHashCode()];
+			return myCollection[gameId];
 		}
 
 
 		public GameItem GetGame(string gameId)
 		{
 			// Throws KeyNotFoundException when no game was added under this id.
-			GameItem obj = myCollection[gameId.GetHashCode()];
+			GameItem obj = myCollection[gameId];
 			return obj;
 		}
 
 
 		public bool FeaturedGamePresent()
 		{
-			foreach (Int32 key in myCollection.Keys)
+			foreach (string key in myCollection.Keys)
 			{
-				// An Int32's hash code is the value itself, so this looks up the same key being
-				// iterated.
-				GameItem entry = myCollection[key.GetHashCode()];
+				GameItem entry = myCollection[key];
 				if (entry.IsFeatured)
 					return true;
 			}
@@ -83,7 +79,7 @@ namespace ACE.ViewModels
 		}
 
 
-		public Dictionary<Int32, GameItem>.Enumerator GetEnumerator()
+		public Dictionary<string, GameItem>.Enumerator GetEnumerator()
 		{
 			return myCollection.GetEnumerator();
 		}
@@ -95,9 +91,9 @@ namespace ACE.ViewModels
 		/// </summary>
 		public void CleanupUserData()
 		{
-			foreach (Int32 key in myCollection.Keys)
+			foreach (string key in myCollection.Keys)
 			{
-				GameItem gameItem = myCollection[key.GetHashCode()];
+				GameItem gameItem = myCollection[key];
 
 				if (gameItem.IsBookmarked)
 					gameItem.SetBookmarkClient(Constants.EPOCH);
@@ -113,9 +109,9 @@ namespace ACE.ViewModels
 		/// </summary>
 		public void CleanForGetGamesFeed()
 		{
-			foreach (Int32 key in myCollection.Keys)
+			foreach (string key in myCollection.Keys)
 			{
-				GameItem gameItem = myCollection[key.GetHashCode()];
+				GameItem gameItem = myCollection[key];
 
 				gameItem.UnsetFeatured();
 				gameItem.UnsetPopular();
@@ -131,7 +127,7 @@ namespace ACE.ViewModels
 		#endregion
 
 		#region Private Variables
-		private Dictionary<int, GameItem> myCollection; 
+		private Dictionary<string, GameItem> myCollection; 
 		#endregion
 
 	}
