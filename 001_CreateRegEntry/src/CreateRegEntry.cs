@@ -144,9 +144,10 @@ namespace CreateRegEntry
                 // Wait for the change, limited by the watcher timeout (in case the Explorer creates lingering TrayNotify values)
                 ManagementBaseObject e = watcher.WaitForNextEvent();
 
-                // This line is reached only if the event is returned here and HandleEvent has not
-                // already ended the process.
+                // Reached when the event is returned here before HandleEvent ends the process: a
+                // change was seen all the same.
                 e.Dispose();
+                Environment.Exit(1);
             }
             catch (ManagementException ex)
             {
