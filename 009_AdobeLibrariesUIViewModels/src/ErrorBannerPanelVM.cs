@@ -129,7 +129,7 @@ namespace Adobe.Libraries.UI.ViewModels
 		{
 			// Runs on a timer thread. It only closes if the current content is still a banner,
 			// because Content may have been replaced since the timer started.
-			if (Content.IsBannerNotificationMessageVisible || Content.IsBannerErrorVisible)
+			if (Content != null && (Content.IsBannerNotificationMessageVisible || Content.IsBannerErrorVisible))
 			{
 				this._messageBarService.CloseBanner();
 			}

@@ -299,9 +299,8 @@ namespace Adobe.Libraries.UI.ViewModels
         {
             List<GameItem> gameDataList = e.DataItems;
 
-            // This comparison returns only 0 or 1 and never -1, so it is not a consistent
-            // ordering. The resulting order is not guaranteed to be by LastPlay.
-            gameDataList.Sort((x, y) => x.LastPlay > y.LastPlay ? 0 : 1);
+            // The most recently played game comes first.
+            gameDataList.Sort((x, y) => y.LastPlay.CompareTo(x.LastPlay));
             
             foreach (GameItem gameData in gameDataList)
             {

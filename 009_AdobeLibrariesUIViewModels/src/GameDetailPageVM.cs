@@ -203,6 +203,7 @@ namespace Adobe.Libraries.UI.ViewModels
             Notify("GameGenre");
             MyReview = new GameReview(null, null, 0, DateTime.MinValue, null, null);
             Notify("MyReview");
+            Notify("IsReviewed");
             commentList = new ObservableCollection<GameReview>();
             Notify("ReviewCollection");
 

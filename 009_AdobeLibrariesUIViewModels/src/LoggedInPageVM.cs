@@ -240,6 +240,7 @@ namespace Adobe.Libraries.UI.ViewModels
                 case "WindowState":
                     Notify("SuggestPanelVisible");
                     break;
+                case "IsFirstLogin":
                 case "SessionType": Notify(e.PropertyName); break;
             }
         }

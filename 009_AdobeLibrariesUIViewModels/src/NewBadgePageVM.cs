@@ -46,11 +46,18 @@ namespace Adobe.Libraries.UI.ViewModels
                 //share it
                 if (_currentBadgeIndex >= 0)
                 {
-                    // Minimize-to-tray is turned off while sharing and set back to true after,
-                    // even if it was false before.
+                    // Minimize-to-tray is turned off while sharing and set back to the user's
+                    // value after.
+                    bool minimizeToSystemTrey = appPropertyService.MinimizeToSystemTrey;
                     appPropertyService.MinimizeToSystemTrey = false;
-                    newBadgesService.ShareBadgeOnFBWall(NewBadges[_currentBadgeIndex]);
-                    appPropertyService.MinimizeToSystemTrey = true;
+                    try
+                    {
+                        newBadgesService.ShareBadgeOnFBWall(NewBadges[_currentBadgeIndex]);
+                    }
+                    finally
+                    {
+                        appPropertyService.MinimizeToSystemTrey = minimizeToSystemTrey;
+                    }
                 }
             });
         }
@@ -93,10 +100,9 @@ namespace Adobe.Libraries.UI.ViewModels
         /// </summary>
         protected virtual void FeedHandler(DataAvailableEventArgs<BadgeInfoItem> e)
         {
-            NewBadges = e.DataItems;
-
-            if (NewBadges.Count > 0)
+            if (e.DataItems.Count > 0)
             {
+                NewBadges = e.DataItems;
                 _currentBadgeIndex = 0;
                 Notify("Content");
                 IsBadgesGridVisible = true;
