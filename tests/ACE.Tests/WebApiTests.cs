@@ -31,5 +31,13 @@ namespace ACE.Tests
                 Assert.Equal(new System.DateTime(2026, 12, 15, 10, 20, 30), games[0].Bookmark.Timestamp);
             }
         }
+
+        [Fact]
+        public void AnAbortedCountryQueryGivesAnEmptyCode()
+        {
+            var task = new Adobe.Libraries.WebAPI.apis.App.AppGetCountry();
+            task.Abort();
+            Assert.Equal("", task.ExecuteSync());
+        }
     }
 }

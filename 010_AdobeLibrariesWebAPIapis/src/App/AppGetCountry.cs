@@ -22,13 +22,12 @@ namespace Adobe.Libraries.WebAPI.apis.App
 		/// <returns>country code</returns>
 		public string ExecuteSync()
 		{
-			// The base call can return null when the task was aborted, and that reaches the status
-			// check below.
+			// The base call returns null when the task was aborted, which also gives an empty code.
 			IRestResponse response = base.ExecuteSync();
 			// Stays empty when the call fails or the status is not 200.
 			string countryCode = "";
 
-			if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK )
+			if ( response != null && response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK )
 			{
 				ResponseParser parser = new ResponseParser();
 				Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
