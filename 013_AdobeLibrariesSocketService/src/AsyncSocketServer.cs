@@ -122,9 +122,9 @@ namespace Adobe.Libraries.SocketService
         /// </summary>
         ~AsyncSocketServer()
         {
-            Stop();
             try
             {
+                Stop();
                 testWriter.Close();
             }
             catch
