@@ -424,7 +424,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             _windowService = new WindowService(WebBrowser_Navigating, WebBrowser_Navigated);
             _windowService.SetWindowTitle(AdobeLibrariesResources.Strings.FacebookShareWindowTitle);
 
-            Uri currentUrl = new Uri(URLFacebookPost + "?display=popup&app_id=" + AppEnvironment.FBAppId + "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&link=" + game.Url);
+            Uri currentUrl = new Uri(URLFacebookPost + "?display=popup&app_id=" + AppEnvironment.FBAppId + "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&link=" + Uri.EscapeDataString(game.Url));
             _windowService.Navigate(currentUrl);
             _windowService.ShowWindow();
 

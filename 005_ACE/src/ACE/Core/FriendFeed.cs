@@ -86,8 +86,7 @@ namespace ACE.Core
                                     var results = parser.Parse(reader, null);
 
                                     // If "data" is missing or of a different type, this yields
-                                    // null or throws into the empty catch; either way no
-                                    // DataAvailable event is raised.
+                                    // null or throws into the catch, which raises DataError.
                                     var itemsList = results["data"] as List<FriendFeedItem>;
                                     var evargs = new DataAvailableEventArgs<FriendFeedItem>();
                                     evargs.DataItems = itemsList;
@@ -95,6 +94,7 @@ namespace ACE.Core
                                 }
                                 catch (Exception)
                                 {
+                                    OnDataError(new DataErrorEventArgs());
                                 }
                             };
                             // Friends who also use the app are listed first because of the DESC
@@ -109,6 +109,7 @@ namespace ACE.Core
                     },
                     (httpStatusCode) =>
                     {
+                        ErrorManager.Instance.HandleHTTPError(httpStatusCode);
                     }
                     );
             }

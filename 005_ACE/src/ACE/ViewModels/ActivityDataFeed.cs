@@ -199,7 +199,12 @@ namespace ACE.ViewModels
 				NewActivityFeedAvailable = true;
 				ErrorManager.Instance.SetBannerNotificationMessage(Adobe.Libraries.UI.Localization.Strings.MainWindowNewActivitiesMessage, OnMessageClosed);
 
+				System.Drawing.Icon oldIcon = SystemTrayNotification.notifyIcon.Icon;
 				SystemTrayNotification.notifyIcon.Icon = new System.Drawing.Icon(AppDomain.CurrentDomain.BaseDirectory + "\\Assets\\Icons\\Card_Recommend.ico");
+				if (oldIcon != null)
+				{
+					oldIcon.Dispose();
+				}
 
 				if (ApplicationManager.Instance.ShowNotificationMessage)
 				{
@@ -242,7 +247,12 @@ namespace ACE.ViewModels
 		{
 			NewActivityFeedAvailable = false;
 
+			System.Drawing.Icon oldIcon = SystemTrayNotification.notifyIcon.Icon;
 			SystemTrayNotification.notifyIcon.Icon = new System.Drawing.Icon(AppDomain.CurrentDomain.BaseDirectory + "\\Assets\\Icons\\icon_16x16_sys_tray.ico");
+			if (oldIcon != null)
+			{
+				oldIcon.Dispose();
+			}
 
 			ErrorManager.Instance.UnsetBannerNotificationMessage();
 		}

@@ -504,7 +504,7 @@ namespace ACE.ViewModels
                 Rating = rating;
             }
             // Set the author, which notifies "IsMyReview" and "Title"
-            if (!(author == null) || !(Author == null) || (!(author == null) && !(Author == null) && author.Id != Author.Id))
+            if ((author == null) != (Author == null) || (!(author == null) && !(Author == null) && author.Id != Author.Id))
             {
                 Author = author;
             }

@@ -43,11 +43,12 @@ namespace ACE.ViewModels
                         // first check from each creating an instance.
                         if (_instance == null)
                         {
-                            _instance = new User();
-                            // Info and Setting are filled before the getter returns, so callers
-                            // never see them null on a fresh instance.
-                            _instance.Info = new UserItem();
-                            _instance.Setting = new UserSetting();
+                            // Info and Setting are filled before the instance is published, so
+                            // callers never see them null on a fresh instance.
+                            User user = new User();
+                            user.Info = new UserItem();
+                            user.Setting = new UserSetting();
+                            _instance = user;
                         }
                     }
                 }

@@ -86,7 +86,7 @@ namespace ACE.Views
             // The redirect goes back to the IMS endpoint itself. WebBrowser_Navigated recognises
             // that return to record a shared or cancelled post and close the window.
             Uri url = new Uri("https://www.facebook.com/dialog/feed?display=popup&app_id=" + AppEnvironment.FBAppId +
-                              "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&link=" + gameURL);
+                              "&redirect_uri=" + AppEnvironment.IMSEnvEndpoint + "&link=" + Uri.EscapeDataString(gameURL));
             loginWebBrowser.Navigate(url);
         }
         

@@ -99,12 +99,13 @@ namespace ACE.Core.SocketServer
 
             // if we've already added max_per_hour games within the last hour, cancel
             // if we've already added max_per_day games, wait until the last added game is 24 hours old before adding another
-            if (Interlocked.Exchange(ref modifyingResource, 1) == 0)
+            // While another report holds the flag, this one waits for it, so every report is
+            // checked against the limits and recorded.
+            SpinWait.SpinUntil(() => Interlocked.Exchange(ref modifyingResource, 1) == 0);
             {
-                // If another thread already holds the flag, this block is skipped: valid stays
-                // true and the game is processed without being recorded in AddedGames. Index 19 is
-                // the 20th newest entry. Example: 20 games accepted from 10:00 to 10:30 and a new
-                // one at 10:45 give 45 minutes, which is under 60, so the new one is rejected.
+                // Index 19 is the 20th newest entry. Example: 20 games accepted from 10:00 to
+                // 10:30 and a new one at 10:45 give 45 minutes, which is under 60, so the new one
+                // is rejected.
                 if (AddedGames.Count >= MaxGamesPerHour)
                 {
                     TimeSpan hourDifference = dataItem.Timestamp - AddedGames[MaxGamesPerHour - 1].Timestamp;

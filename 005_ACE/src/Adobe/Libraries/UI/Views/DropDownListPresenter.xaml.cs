@@ -91,6 +91,7 @@ namespace Adobe.Libraries.UI.Views
             DropDownButton.IsChecked = false;
             DropDownListPopup.IsOpen = false;
             TopContainer.Background = _defaultColorBrush;
+            _isChecked = false;
         }
 
         private void DropDownButton_MouseEnter(object sender, MouseEventArgs e)

@@ -119,7 +119,8 @@ namespace Adobe.Libraries.UI.Views
             // Set the Focus on the Text box that we want the user to focus on
             Keyboard.Focus(ReviewEditExpandedBox);
             // The counter tracks typing only while expanded; CollapseReviewPanel detaches this
-            // handler.
+            // handler, and expanding again attaches it once.
+            ReviewEditExpandedBox.TextChanged -= ReviewEditExpandedBox_TextChanged;
             ReviewEditExpandedBox.TextChanged += ReviewEditExpandedBox_TextChanged;
         }
         

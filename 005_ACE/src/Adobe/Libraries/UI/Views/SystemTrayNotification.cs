@@ -116,7 +116,12 @@ namespace Adobe.Libraries.UI.Views
         /// <param name="iconPath">Icon to be set</param>
         public void SetIcon(string iconPath)
         {
+            Drawing.Icon oldIcon = notifyIcon.Icon;
             notifyIcon.Icon = new Drawing.Icon(iconPath);
+            if (oldIcon != null)
+            {
+                oldIcon.Dispose();
+            }
         }
 
         /// <summary>
@@ -325,13 +330,16 @@ namespace Adobe.Libraries.UI.Views
             {
                 process.Start();
                 process.WaitForExit();
+                return process.ExitCode;
             }
             catch
             {
                 return 3;
             }
-
-            return process.ExitCode;
+            finally
+            {
+                process.Dispose();
+            }
         }
         #endregion
 
