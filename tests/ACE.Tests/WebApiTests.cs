@@ -35,6 +35,7 @@ namespace ACE.Tests
         [Fact]
         public void AnAbortedCountryQueryGivesAnEmptyCode()
         {
+            Strings.Culture = new CultureInfo("en-US");
             var task = new Adobe.Libraries.WebAPI.apis.App.AppGetCountry();
             task.Abort();
             Assert.Equal("", task.ExecuteSync());
