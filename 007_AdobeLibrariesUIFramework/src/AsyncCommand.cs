@@ -22,7 +22,13 @@ namespace Adobe.Libraries.UI.Framework
                 return !_worker.IsBusy && _canExecute();
             return !_worker.IsBusy;
         }
-        public event EventHandler CanExecuteChanged;
+        // Bound controls are asked again whenever WPF requeries commands, as the completion
+        // handler below asks it to.
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
         public void Execute(object parameter)
         {
             _worker.RunWorkerAsync(parameter);
@@ -44,8 +50,16 @@ namespace Adobe.Libraries.UI.Framework
             };
             _worker.RunWorkerCompleted += handler;
             // Starting while busy throws InvalidOperationException; callers should check
-            // CanExecute first.
-            _worker.RunWorkerAsync((T)parameter);
+            // CanExecute first. This call's handler is then removed before the exception goes on.
+            try
+            {
+                _worker.RunWorkerAsync((T)parameter);
+            }
+            catch (InvalidOperationException)
+            {
+                _worker.RunWorkerCompleted -= handler;
+                throw;
+            }
         }
     }
 }
