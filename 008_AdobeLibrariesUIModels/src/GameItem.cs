@@ -215,9 +215,12 @@ namespace Adobe.Libraries.UI.Models
                     try
                     {
                         var uri = new Uri(_publisherIconUrl, UriKind.Absolute);
-                        _publisherIcon = new BitmapImage(uri);
+                        _publisherIcon = new BitmapImage();
+                        _publisherIcon.BeginInit();
+                        _publisherIcon.UriSource = uri;
                         _publisherIcon.CacheOption = BitmapCacheOption.None;
                         _publisherIcon.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                        _publisherIcon.EndInit();
                     }
                     catch (Exception)
                     { }
@@ -238,8 +241,8 @@ namespace Adobe.Libraries.UI.Models
         {
             this.IsFeatured = true;
             this.FeaturedServerRank = rank;
-            // Example: server rank 3, PlayCount 2 gives FeaturedRank 100000.
-            this.FeaturedRank = this.IsPlayed ? _demotedFeaturedRank : this.FeaturedServerRank;
+            // Example: server rank 3, PlayCount 2 gives FeaturedRank 100000; so does a bookmark.
+            this.FeaturedRank = this.IsPlayed || this.IsBookmarked ? _demotedFeaturedRank : this.FeaturedServerRank;
             this.LandingURL = landingURL;
         }
 
@@ -252,13 +255,14 @@ namespace Adobe.Libraries.UI.Models
         }
 
         /// <summary>
-        /// The user count serves as the rank; a played game gets _demotedPopularRank instead.
+        /// The user count serves as the rank; a played or bookmarked game gets _demotedPopularRank
+        /// instead.
         /// </summary>
         public void SetPopular(int rank)
         {
             this.IsPopular = true;
             this.PopularUserCount = rank;
-            this.PopularRank = this.IsPlayed ? _demotedPopularRank : this.PopularUserCount;
+            this.PopularRank = this.IsPlayed || this.IsBookmarked ? _demotedPopularRank : this.PopularUserCount;
         }
 
         private void UpdatePopularRank(Boolean demote)
@@ -270,15 +274,15 @@ namespace Adobe.Libraries.UI.Models
         }
 
         /// <summary>
-        /// Demotes only when the count rises and restores when it falls; an equal count changes no
-        /// rank, yet LastPlay is still updated.
+        /// A changed count demotes while the game is played or bookmarked and restores the server
+        /// ranks otherwise; an equal count changes no rank, yet LastPlay is still updated.
         /// </summary>
         public void SetPlayClient(DateTime ts, int count)
         {
             if (PlayCount != count)
             {
-                bool demote = (count > PlayCount);
                 PlayCount = count;
+                bool demote = this.IsPlayed || this.IsBookmarked;
                 this.UpdateFeaturedRank(demote);
                 this.UpdatePopularRank(demote);
                 this.Notify("IsPlayed");
@@ -287,12 +291,13 @@ namespace Adobe.Libraries.UI.Models
         }
 
         /// <summary>
-        /// A time after EPOCH demotes, and EPOCH or earlier restores the server ranks.
+        /// A time after EPOCH demotes, and EPOCH or earlier restores the server ranks unless the
+        /// game is played.
         /// </summary>
         public void SetBookmarkClient(DateTime ts)
         {
             this.bookmarkedOn = ts;
-            bool demote = ts.CompareTo(Constants.EPOCH) > 0;
+            bool demote = this.IsBookmarked || this.IsPlayed;
             this.UpdateFeaturedRank(demote);
             this.UpdatePopularRank(demote);
         }

@@ -64,6 +64,7 @@ namespace Adobe.Libraries.UI.Models
             set
             {
                 _iconURl = string.IsNullOrEmpty(value) || value == "None" ? _defaultImageUrl : value;
+                _icon = null;
             }
         }
 
@@ -71,8 +72,7 @@ namespace Adobe.Libraries.UI.Models
         {
             get
             {
-                // Cached after the first read and not cleared by the IconURL setter or by Reset,
-                // so a new address shows only on a new instance.
+                // Cached after the first read until the IconURL setter (Reset included) clears it.
                 if (_icon == null)
                 {
                     Uri uri;
@@ -84,9 +84,12 @@ namespace Adobe.Libraries.UI.Models
                     {
                         uri = new Uri(_defaultImageUrl, UriKind.Absolute);
                     }
-                    _icon = new BitmapImage(uri);
+                    _icon = new BitmapImage();
+                    _icon.BeginInit();
+                    _icon.UriSource = uri;
                     _icon.CacheOption = BitmapCacheOption.None;
                     _icon.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                    _icon.EndInit();
                 }
                 return _icon;
             }
