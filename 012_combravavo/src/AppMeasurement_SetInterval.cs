@@ -32,40 +32,48 @@ namespace com.bravavo
             timer.Enabled = true;
             retLen = 0;
 
-            for(retLen=0;retLen<intervalList.Count;retLen++)
+            // The lists are shared by timer callbacks on pool threads, so slots are handed out
+            // and cleared under one lock.
+            lock (intervalList)
             {
-			    // First free slot wins, so ids stay small: clearing id 2 of three makes the next
-			    // call return 2.
-			    if(intervalList[retLen] == null)
+                for(retLen=0;retLen<intervalList.Count;retLen++)
                 {
-				    intervalList[retLen] = timer;
-				    intervalHandlerList[retLen] = convHandler;
-				    return retLen+1;
+				    // First free slot wins, so ids stay small: clearing id 2 of three makes the next
+				    // call return 2.
+				    if(intervalList[retLen] == null)
+                    {
+					    intervalList[retLen] = timer;
+					    intervalHandlerList[retLen] = convHandler;
+					    return retLen+1;
+				    }
 			    }
-		    }
 
-		    intervalList.Add(timer);
-		    intervalHandlerList.Add(convHandler);
+			    intervalList.Add(timer);
+			    intervalHandlerList.Add(convHandler);
 
-		    return retLen+1;
+			    return retLen+1;
+            }
 	    }
 
 	    public static void clearInterval(int intervalNum) {
 		    // Converts the 1-based id back to a list index; an id of 0 or one never issued indexes
 		    // outside the list.
-		    intervalNum--;
-		    if(intervalList[intervalNum] != null) {
-                AppMeasurement_SetInterval.DispatcherTimer tempTimer = (AppMeasurement_SetInterval.DispatcherTimer)intervalList[intervalNum];
-                ElapsedEventHandler tempHandler = (ElapsedEventHandler)intervalHandlerList[intervalNum];
+            lock (intervalList)
+            {
+			    intervalNum--;
+			    if(intervalList[intervalNum] != null) {
+                    AppMeasurement_SetInterval.DispatcherTimer tempTimer = (AppMeasurement_SetInterval.DispatcherTimer)intervalList[intervalNum];
+                    ElapsedEventHandler tempHandler = (ElapsedEventHandler)intervalHandlerList[intervalNum];
 
-			    // Slots are nulled before the timer is stopped, so clearing the same id twice does
-			    // nothing.
-			    intervalHandlerList[intervalNum] = null;
-			    intervalList[intervalNum] = null;
+				    // Slots are nulled before the timer is stopped, so clearing the same id twice does
+				    // nothing.
+				    intervalHandlerList[intervalNum] = null;
+				    intervalList[intervalNum] = null;
 
-                tempTimer.Enabled = false;
-                tempTimer.Elapsed -= tempHandler;
-		    }
+                    tempTimer.Enabled = false;
+                    tempTimer.Elapsed -= tempHandler;
+			    }
+            }
 	    }
     }
 }
