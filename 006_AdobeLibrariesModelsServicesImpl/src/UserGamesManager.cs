@@ -273,7 +273,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                     GamePlayed(new DataAvailableEventArgs<GameItem>(true){ DataItems = playedGameList});
                     
                     //Bookamrk
-                    pinnedGameList.Sort((gameItem1, gameItem2) => gameItem1.LastPlay.CompareTo(gameItem2.LastPlay));
+                    pinnedGameList.Sort((gameItem1, gameItem2) => gameItem1.bookmarkedOn.CompareTo(gameItem2.bookmarkedOn));
                     GameBookmarked(new DataAvailableEventArgs<GameItem>(true) { DataItems = pinnedGameList });
                     
                     // UserGamesAvailable is also set in the error handler, so anything waiting on

@@ -136,10 +136,10 @@ namespace Adobe.Libraries.UI.Models
         /// Any time after Constants.EPOCH counts as bookmarked; EPOCH itself or earlier clears the
         /// bookmark.
         /// </summary>
-        private DateTime bookmarkedOn
+        public DateTime bookmarkedOn
         {
             get { return _bookmarkedOn; }
-            set
+            private set
             {
                 _bookmarkedOn = value;
                 IsBookmarked = value.CompareTo(Constants.EPOCH) > 0;
