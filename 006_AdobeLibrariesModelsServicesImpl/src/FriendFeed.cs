@@ -382,8 +382,8 @@ namespace Adobe.Libraries.Models.Services.Impl
         }
 
         /// <summary>
-        /// Splits the redirect on "]=". Middle pieces lose their "&amp;to[N" from the last "&amp;" on,
-        /// and the last piece loses 4 ("#_=_"). Example: "...&amp;to[0]=111&amp;to[1]=222#_=_"
+        /// Splits the redirect on "]=". Middle pieces lose their "&amp;to[N" from the last "&amp;"
+        /// on, and the last piece loses 4 ("#_=_"). Example: "...&amp;to[0]=111&amp;to[1]=222#_=_"
         /// gives "111,222".
         /// </summary>
         private string getInvitedFriendIds(string str)
