@@ -29,13 +29,8 @@ namespace Adobe.Libraries.UI.Models
                     try
                     {
                         var uri = new Uri(BadgeImageUrl);
-                        _badgeImageIcon = new BitmapImage();
-                        _badgeImageIcon.BeginInit();
-                        _badgeImageIcon.UriSource = uri;
                         // Bypasses the image cache so each instance loads from the address.
-                        _badgeImageIcon.CacheOption = BitmapCacheOption.None;
-                        _badgeImageIcon.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                        _badgeImageIcon.EndInit();
+                        _badgeImageIcon = UncachedImage.Load(uri);
                     }
                     catch(Exception)
                     {}

@@ -45,9 +45,7 @@ namespace Adobe.Libraries.UI.Models
                         // A relative or malformed address uses the default picture instead.
                         uri = new Uri(_defaultImageUrl, UriKind.Absolute);
                     }
-                    _image = new BitmapImage(uri);
-                    _image.CacheOption = BitmapCacheOption.None;
-                    _image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                    _image = UncachedImage.Load(uri);
                 }
                 return _image;
             }

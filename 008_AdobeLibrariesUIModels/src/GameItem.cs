@@ -215,12 +215,7 @@ namespace Adobe.Libraries.UI.Models
                     try
                     {
                         var uri = new Uri(_publisherIconUrl, UriKind.Absolute);
-                        _publisherIcon = new BitmapImage();
-                        _publisherIcon.BeginInit();
-                        _publisherIcon.UriSource = uri;
-                        _publisherIcon.CacheOption = BitmapCacheOption.None;
-                        _publisherIcon.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                        _publisherIcon.EndInit();
+                        _publisherIcon = UncachedImage.Load(uri);
                     }
                     catch (Exception)
                     { }

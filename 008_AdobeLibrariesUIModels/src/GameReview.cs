@@ -71,9 +71,7 @@ namespace Adobe.Libraries.UI.Models
                         // A relative or malformed address uses the default avatar.
                         uri = new Uri(_defaultImageUrl, UriKind.Absolute);
                     }
-                    _icon = new BitmapImage(uri);
-                    _icon.CacheOption = BitmapCacheOption.None;
-                    _icon.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                    _icon = UncachedImage.Load(uri);
                 }
                 return _icon;
             }

@@ -84,12 +84,7 @@ namespace Adobe.Libraries.UI.Models
                     {
                         uri = new Uri(_defaultImageUrl, UriKind.Absolute);
                     }
-                    _icon = new BitmapImage();
-                    _icon.BeginInit();
-                    _icon.UriSource = uri;
-                    _icon.CacheOption = BitmapCacheOption.None;
-                    _icon.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                    _icon.EndInit();
+                    _icon = UncachedImage.Load(uri);
                 }
                 return _icon;
             }

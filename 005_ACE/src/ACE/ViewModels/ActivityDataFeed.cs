@@ -199,12 +199,7 @@ namespace ACE.ViewModels
 				NewActivityFeedAvailable = true;
 				ErrorManager.Instance.SetBannerNotificationMessage(Adobe.Libraries.UI.Localization.Strings.MainWindowNewActivitiesMessage, OnMessageClosed);
 
-				System.Drawing.Icon oldIcon = SystemTrayNotification.notifyIcon.Icon;
-				SystemTrayNotification.notifyIcon.Icon = new System.Drawing.Icon(AppDomain.CurrentDomain.BaseDirectory + "\\Assets\\Icons\\Card_Recommend.ico");
-				if (oldIcon != null)
-				{
-					oldIcon.Dispose();
-				}
+				SetTrayIcon("Card_Recommend.ico");
 
 				if (ApplicationManager.Instance.ShowNotificationMessage)
 				{
@@ -247,14 +242,22 @@ namespace ACE.ViewModels
 		{
 			NewActivityFeedAvailable = false;
 
+			SetTrayIcon("icon_16x16_sys_tray.ico");
+
+			ErrorManager.Instance.UnsetBannerNotificationMessage();
+		}
+
+		/// <summary>
+		/// Shows an icon from Assets\Icons in the tray and disposes the one it replaces.
+		/// </summary>
+		private static void SetTrayIcon(string iconFile)
+		{
 			System.Drawing.Icon oldIcon = SystemTrayNotification.notifyIcon.Icon;
-			SystemTrayNotification.notifyIcon.Icon = new System.Drawing.Icon(AppDomain.CurrentDomain.BaseDirectory + "\\Assets\\Icons\\icon_16x16_sys_tray.ico");
+			SystemTrayNotification.notifyIcon.Icon = new System.Drawing.Icon(AppDomain.CurrentDomain.BaseDirectory + "\\Assets\\Icons\\" + iconFile);
 			if (oldIcon != null)
 			{
 				oldIcon.Dispose();
 			}
-
-			ErrorManager.Instance.UnsetBannerNotificationMessage();
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace Adobe.Libraries.UI.Views.Converters
             }
                 
             // Caching is bypassed, so an image replaced at the same URL is fetched again.
-            return new BitmapImage(iconUri) { CacheOption = BitmapCacheOption.None, CreateOptions = BitmapCreateOptions.IgnoreImageCache };
+            return Adobe.Libraries.UI.Models.UncachedImage.Load(iconUri);
         }
 
         /// <summary>
