@@ -1,7 +1,5 @@
 using System;
 using System.Management;
-using System.Resources;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.Threading;
@@ -33,7 +31,7 @@ namespace CreateRegEntry
                 IntPtr hWnd = FindWindow("Progman", null);
                 // Posting WM_QUIT to the Progman window asks Explorer to shut down cleanly instead
                 // of being killed.
-                PostMessage(hWnd, WM_QUIT, (IntPtr)0, (IntPtr)0);
+                PostMessage(hWnd, WM_QUIT, IntPtr.Zero, IntPtr.Zero);
 
                 // Give sufficient time for Explorer to close if running.
                 var timeoutCounter = 0;
@@ -41,15 +39,13 @@ namespace CreateRegEntry
                 {
                     hWnd = FindWindow("Progman", null);
                     timeoutCounter++;
-                    if (hWnd.ToInt32() == 0)
+                    if (hWnd == IntPtr.Zero)
                     {
-                        // This value only ends the loop early. The loop polls at most 60 times at
-                        // 500 ms each, which is about 30 seconds before it gives up and starts
-                        // Explorer anyway.
-                        timeoutCounter = 300;
+                        // The loop polls at most 60 times at 500 ms each, which is about 30
+                        // seconds before it gives up and starts Explorer anyway.
                         break;
                     }
-                    System.Threading.Thread.Sleep(500);
+                    Thread.Sleep(500);
                 } while (timeoutCounter < 60);
 
                 // Explorer is launched from the Windows directory rather than looked up on PATH.
@@ -70,10 +66,10 @@ namespace CreateRegEntry
                     if (retProcs.Length > 0){
                         break;
                     }
-                    System.Threading.Thread.Sleep(500);
+                    Thread.Sleep(500);
                 } while (timeoutCounter < 60);
                 // Needs a little timer for the taskbar to load as well
-                System.Threading.Thread.Sleep(3000);
+                Thread.Sleep(3000);
 
             }
             catch (Exception ex)
