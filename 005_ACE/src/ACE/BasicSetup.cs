@@ -134,9 +134,9 @@ namespace ACE
                 }
             }
             string result = "";
-            using (HashAlgorithm md5 = SHA1.Create())
+            using (HashAlgorithm sha1 = SHA1.Create())
             {
-                byte[] hashedMacAddresses = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(macAddresses));
+                byte[] hashedMacAddresses = sha1.ComputeHash(System.Text.Encoding.UTF8.GetBytes(macAddresses));
                 // BitConverter gives "AB-CD-..."; dropping the dashes leaves two hex digits per
                 // byte.
                 result = BitConverter.ToString(hashedMacAddresses).Replace("-", string.Empty);
@@ -154,7 +154,7 @@ namespace ACE
             string[] args = System.Environment.GetCommandLineArgs();
             if (args.Length != 2) return false;
 
-            if (args[1] != null && (args[1].ToString() == "Uninstall"))
+            if (args[1] != null && (args[1] == "Uninstall"))
             {
                 try
                 {
@@ -163,7 +163,7 @@ namespace ACE
                 }
                 catch { }
             }
-            else if (args[1] != null && (args[1].ToString() == "UninstallAndCleanup"))
+            else if (args[1] != null && (args[1] == "UninstallAndCleanup"))
             {
                 // Files are removed first. AppUninstall still runs if some deletions fail.
                 RemoveUnusedFiles();
@@ -178,16 +178,15 @@ namespace ACE
         }
 
         /// <summary>
-        /// Best effort: each delete is wrapped so one locked item does not stop the rest. Here
-        /// unusedFolders lists files and dlls lists folders.
+        /// Best effort: each delete is wrapped so one locked item does not stop the rest.
         /// </summary>
         private void RemoveUnusedFiles()
         {
             string baseDir = AppDomain.CurrentDomain.BaseDirectory;
-            var dlls = new string[] { "zh", "zh-CN", "zh-CHS", "zh-CHT", "tr-TR", "sv-SE", "ru-RU", "pt-BR", "pl-PL", "nl-NL", "ko-KR", "ja-JP", "it-IT", "fr-FR", "es-ES", "de-DE", "cs-CZ", "Assets" };
-            var unusedFolders = new string[] { "Adobe Playpanel.resources.dll", "Adobe.Libraries.Utilities.dll", "Microsoft.Practices.Unity.Configuration.dll", "Microsoft.Practices.Unity.Configuration.xml", "Microsoft.Practices.Unity.dll", "Microsoft.Practices.Unity.xml" };
+            var unusedFolders = new string[] { "zh", "zh-CN", "zh-CHS", "zh-CHT", "tr-TR", "sv-SE", "ru-RU", "pt-BR", "pl-PL", "nl-NL", "ko-KR", "ja-JP", "it-IT", "fr-FR", "es-ES", "de-DE", "cs-CZ", "Assets" };
+            var unusedFiles = new string[] { "Adobe Playpanel.resources.dll", "Adobe.Libraries.Utilities.dll", "Microsoft.Practices.Unity.Configuration.dll", "Microsoft.Practices.Unity.Configuration.xml", "Microsoft.Practices.Unity.dll", "Microsoft.Practices.Unity.xml" };
 
-            foreach (string unusedFile in unusedFolders)
+            foreach (string unusedFile in unusedFiles)
             {
                 if (File.Exists(baseDir + @"\" + unusedFile))
                 {
@@ -199,14 +198,14 @@ namespace ACE
                 }
             }
 
-            foreach (string dll in dlls)
+            foreach (string unusedFolder in unusedFolders)
             {
-                if (Directory.Exists(baseDir + @"\" + dll))
+                if (Directory.Exists(baseDir + @"\" + unusedFolder))
                 {
                     try
                     {
                         // Recursive, so each folder goes with its contents.
-                        Directory.Delete(baseDir + @"\" + dll, true);
+                        Directory.Delete(baseDir + @"\" + unusedFolder, true);
                     }
                     catch { }
                 }
@@ -215,25 +214,25 @@ namespace ACE
             #region deleting flash player cache folder
 
             // Removes this cfg file from both per-user cache locations. Missing files are skipped.
-            string flashCatchFileName = "playpanel.cfg";
-            string flashCatchFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Macromedia\Flash Player\";
-            string flashCatchFileFullPath = flashCatchFolderPath + flashCatchFileName;
-            if (File.Exists(flashCatchFileFullPath))
+            string flashCacheFileName = "playpanel.cfg";
+            string flashCacheFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Macromedia\Flash Player\";
+            string flashCacheFileFullPath = flashCacheFolderPath + flashCacheFileName;
+            if (File.Exists(flashCacheFileFullPath))
             {
                 try
                 {
-                    File.Delete(flashCatchFileFullPath);
+                    File.Delete(flashCacheFileFullPath);
                 }
                 catch { }
             }
             //Delete Also the ones possibly created by Chrome
-            string chromeFlashCatchFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Google\Chrome\User Data\Default\Pepper Data\Shockwave Flash\WritableRoot\";
-            string chromeFlashCatchFileFullPath = chromeFlashCatchFolderPath + flashCatchFileName;
-            if (File.Exists(chromeFlashCatchFileFullPath))
+            string chromeFlashCacheFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Google\Chrome\User Data\Default\Pepper Data\Shockwave Flash\WritableRoot\";
+            string chromeFlashCacheFileFullPath = chromeFlashCacheFolderPath + flashCacheFileName;
+            if (File.Exists(chromeFlashCacheFileFullPath))
             {
                 try
                 {
-                    File.Delete(chromeFlashCatchFileFullPath);
+                    File.Delete(chromeFlashCacheFileFullPath);
                 }
                 catch { }
             }

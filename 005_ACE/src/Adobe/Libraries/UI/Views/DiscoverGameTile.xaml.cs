@@ -27,9 +27,7 @@ namespace Adobe.Libraries.UI.Views
         void StartStoryBoard()
         {
             var sb = (BeginStoryboard)this.FindResource("Storyboard_Begin");
-            var sb1 = sb.Storyboard;
-            
-            sb1.Begin();
+            sb.Storyboard.Begin();
         }
         public DiscoverGameTile()
         {
@@ -56,11 +54,9 @@ namespace Adobe.Libraries.UI.Views
             _mouseOverGridtimer.Stop();
             // The forward animation is stopped before the reverse one begins.
             var sb = (BeginStoryboard)this.FindResource("Storyboard_Begin");
-            var sb1 = sb.Storyboard;
-            sb1.Stop();
+            sb.Storyboard.Stop();
             sb = (BeginStoryboard)this.FindResource("Storyboard_Reversed");
-            sb1 = sb.Storyboard;
-            sb1.Begin();           
+            sb.Storyboard.Begin();           
         }
 
         public void Grid_MouseEnter(object sender, MouseEventArgs e)

@@ -47,14 +47,14 @@ namespace Adobe.Libraries.UI.Views
         /// Start-minimized progress: SetMinimized in the constructor, SetPosition once Loaded has
         /// hidden the window, then back to Initial on the next activation.
         /// </summary>
-        private enum _minimizeState
+        private enum MinimizeState
         {
             Initial,
             SetMinimized,
             SetPosition
         }
 
-        private _minimizeState _isAppMinimizeStartDone = _minimizeState.Initial;
+        private MinimizeState _minimizeStartState = MinimizeState.Initial;
 
         public bool IsQuitting = false;
         public bool IsWizardSeenOnFirstLaunch = false;
@@ -84,7 +84,7 @@ namespace Adobe.Libraries.UI.Views
 
             String[] cmdargs = System.Environment.GetCommandLineArgs();
             // Only the first argument is checked, and it must equal "startMinimized" exactly.
-            if (cmdargs.Length > 1 && cmdargs[1].ToString() == "startMinimized")
+            if (cmdargs.Length > 1 && cmdargs[1] == "startMinimized")
             {
                 _launchedDueToSystemStartup = true;
             }
@@ -101,7 +101,7 @@ namespace Adobe.Libraries.UI.Views
                 this.WindowState = WindowState.Minimized;
                 // Loaded reads this state to hide the window, so it must be set before the window
                 // is shown.
-                _isAppMinimizeStartDone = _minimizeState.SetMinimized;
+                _minimizeStartState = MinimizeState.SetMinimized;
             }
             //Set the height and width of the window and resize if necessary
             SetWindowSizeAndPosition();
@@ -222,13 +222,13 @@ namespace Adobe.Libraries.UI.Views
 			HwndSource source = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
             source.AddHook(new HwndSourceHook(WndProc));
 			mainWindowVM.AppWindow = Application.Current.MainWindow;
-            if (_isAppMinimizeStartDone == _minimizeState.SetMinimized)
+            if (_minimizeStartState == MinimizeState.SetMinimized)
             {
                 // Hides the startup-minimized window so it stays out of sight until activated from
                 // the tray.
                 Visibility = Visibility.Hidden;
                 mainWindowVM.WindowState = WindowState;
-                _isAppMinimizeStartDone = _minimizeState.SetPosition;
+                _minimizeStartState = MinimizeState.SetPosition;
             }
         }
 
@@ -427,11 +427,11 @@ namespace Adobe.Libraries.UI.Views
 
             // The first activation after a minimized start only clears the state, so the window
             // stays minimized.
-            if (_isAppMinimizeStartDone == _minimizeState.SetPosition)
+            if (_minimizeStartState == MinimizeState.SetPosition)
             {
-                _isAppMinimizeStartDone = _minimizeState.Initial;
+                _minimizeStartState = MinimizeState.Initial;
             }
-            if (_isAppMinimizeStartDone == _minimizeState.Initial)
+            if (_minimizeStartState == MinimizeState.Initial)
             {
                 if (!IsVisible)
                     Show();
