@@ -292,7 +292,7 @@ namespace ACE.Views
 
             // Only the first argument is checked, and it must be exactly "startMinimized". The
             // first activation then hides the window.
-            if (s.Length > 1 && s[1].ToString() == "startMinimized")
+            if (s.Length > 1 && s[1] == "startMinimized")
             {
                 _launchedDueToSystemStartup = true;
             }
