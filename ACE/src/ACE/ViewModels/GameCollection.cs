@@ -54,7 +54,6 @@ namespace ACE.ViewModels
 				exists = false;
 			}
 
-			// return obj
 			return myCollection[gameId];
 		}
 
@@ -62,8 +61,7 @@ namespace ACE.ViewModels
 		public GameItem GetGame(string gameId)
 		{
 			// Throws KeyNotFoundException when no game was added under this id.
-			GameItem obj = myCollection[gameId];
-			return obj;
+			return myCollection[gameId];
 		}
 
 
