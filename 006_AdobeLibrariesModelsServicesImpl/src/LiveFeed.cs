@@ -24,7 +24,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             RetryOnError = false;
             // Starting at the epoch makes the first request ask for everything; each non-empty
             // reply moves this forward.
-            Timestamp = new DateTime(1970, 1, 1, 0, 0, 0); // epoch value
+            Timestamp = Constants.EPOCH;
         }
 
         #endregion
@@ -187,7 +187,7 @@ namespace Adobe.Libraries.Models.Services.Impl
         {
             UpdateIntervalSec = AppEnvironment.LiveFeedUpdateInterval;
             RetryOnError = false;
-            Timestamp = new DateTime(1970, 1, 1, 0, 0, 0); // epoch value
+            Timestamp = Constants.EPOCH;
 
             // The handler is never removed, so the shared property service keeps this feed alive.
             AppPropertyService.Instance.PropertyChanged += PropertyUpdated;

@@ -73,15 +73,15 @@ namespace Adobe.Libraries.Models.Services.Impl
                 }
                 return false;
             }
-            string[] AppFileName = _appPropertyService.AvailableUpdateDownloadLink.Split('/');
-            string fileName = AppFileName[AppFileName.Length - 1];
-            string path = (System.Environment.ExpandEnvironmentVariables("%temp%\\" + fileName));
+            string[] linkParts = _appPropertyService.AvailableUpdateDownloadLink.Split('/');
+            string fileName = linkParts[linkParts.Length - 1];
+            string path = System.Environment.ExpandEnvironmentVariables("%temp%\\" + fileName);
             if (File.Exists(path))
             {
                 string fileSize = (new FileInfo(path)).Length.ToString();
                 //If the file size in temp matches with the size that is expected it is GTG
-                if (fileSize.ToString() == _updaterService.lastDownloadedUpdateSize.ToString() ||
-                    fileSize.ToString() == _appPropertyService.DownloadedUpdateVersionSize)
+                if (fileSize == _updaterService.lastDownloadedUpdateSize.ToString() ||
+                    fileSize == _appPropertyService.DownloadedUpdateVersionSize)
                 {
                     _appUtilityService.TrackUIEvent("appUpdateDownloadSuccess", Assembly.GetExecutingAssembly().GetName().Version.ToString());
                     return true;
@@ -164,7 +164,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                     {
                         _updateTimer.Start();
                     }
-                    if((int)(e as ExtendedPropertyChangedEventArgs<System.Windows.WindowState>).NewValue == (int)System.Windows.WindowState.Normal)
+                    if((e as ExtendedPropertyChangedEventArgs<System.Windows.WindowState>).NewValue == System.Windows.WindowState.Normal)
                     {
                         if (_appPropertyService.InSession && _appPropertyService.ShowUpdateBanner)
                         {

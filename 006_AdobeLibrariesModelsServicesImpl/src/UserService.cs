@@ -287,7 +287,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                     }
                     else
                     {
-                        AppPropertyService.Instance.Genre = "all";
+                        AppPropertyService.Instance.Genre = Constants.DefaultGenre;
                     }
 
                     // The refresh timer starts on any successful reply, even one that carries no
@@ -361,7 +361,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                 httpStatusCode =>
                 {
                     AppPropertyService.Instance.AutoLogin = false;
-                    AppPropertyService.Instance.Genre = "all";
+                    AppPropertyService.Instance.Genre = Constants.DefaultGenre;
                     // The failure event carries no DataItems, so subscribers get the same shape as
                     // the event CleanupOnLogout raises.
                     UserEventArgs<User> e = new UserEventArgs<User>(true);
@@ -406,7 +406,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             else
             {
                 AppPropertyService.Instance.AutoLogin = false;
-                AppPropertyService.Instance.Genre = "all";
+                AppPropertyService.Instance.Genre = Constants.DefaultGenre;
             }
         }
 
