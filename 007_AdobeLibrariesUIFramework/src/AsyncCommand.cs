@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
-using Adobe.Libraries.UI.Framework;
 namespace Adobe.Libraries.UI.Framework
 {
     /// <summary>

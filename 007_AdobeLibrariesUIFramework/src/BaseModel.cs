@@ -1,6 +1,5 @@
 using System.ComponentModel;
-using System.Linq.Expressions;
-namespace Adobe.Libraries.UI.Framework.Adobe.Libraries.UI.Framework
+namespace Adobe.Libraries.UI.Framework
 {
     public abstract class BaseModel: INotifyPropertyChanged
     {
