@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.Threading;
 
 namespace Adobe.Libraries.UI.Models
 {
@@ -8,37 +7,7 @@ namespace Adobe.Libraries.UI.Models
     /// </summary>
     public abstract class BaseModel : INotifyPropertyChanged
     {
-        private PropertyChangedEventHandler PropertyChangedEvent;
-
-        /// <summary>
-        /// Lock-free add/remove: the compare-exchange loop retries until no other thread has
-        /// swapped the handler list in between, so a concurrent subscribe is never lost.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                PropertyChangedEventHandler handler = PropertyChangedEvent;
-                PropertyChangedEventHandler tempHandler;
-                do
-                {
-                    tempHandler = handler;
-                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)System.Delegate.Combine(tempHandler, value);
-                    handler = Interlocked.CompareExchange(ref PropertyChangedEvent, newHandler, tempHandler);
-                } while (handler != tempHandler);
-            }
-            remove
-            {
-                PropertyChangedEventHandler handler = PropertyChangedEvent;
-                PropertyChangedEventHandler tempHandler;
-                do
-                {
-                    tempHandler = handler;
-                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)System.Delegate.Remove(tempHandler, value);
-                    handler = Interlocked.CompareExchange(ref PropertyChangedEvent, newHandler, tempHandler);
-                } while (handler != tempHandler);
-            }
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Raises one PropertyChanged per name, in the order given; does nothing when passed null
@@ -46,11 +15,11 @@ namespace Adobe.Libraries.UI.Models
         /// </summary>
         protected virtual void Notify(params string[] properties)
         {
-            if (properties != null && PropertyChangedEvent != null)
+            if (properties != null && PropertyChanged != null)
             {
                 foreach (var property in properties)
                 {
-                    PropertyChangedEvent(this, new PropertyChangedEventArgs(property)); 
+                    PropertyChanged(this, new PropertyChangedEventArgs(property)); 
                 }
             }
         }

@@ -171,9 +171,9 @@ namespace Adobe.Libraries.UI.Models
                 try
                 {
                     // Only checks that the raw value parses as an absolute address; on failure the
-                    // screenshot is marked as a dummy. For null, ToString throws, which the catch
+                    // screenshot is marked as a dummy. A null value throws too, which the catch
                     // also absorbs.
-                    Uri temp = new Uri(value.ToString(), UriKind.Absolute);
+                    new Uri(value, UriKind.Absolute);
                 }
                 catch (Exception) { IsDummyScreenshot = true; }
                  
