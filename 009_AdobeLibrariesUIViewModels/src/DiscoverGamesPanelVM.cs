@@ -125,7 +125,7 @@ namespace Adobe.Libraries.UI.ViewModels
 				{
 					string event_name = commandInfo.Input1 as string;
 					string event_detail = commandInfo.Input2 as string;
-					appUtilityService.TrackUIEvent((string)event_name, (string)event_detail);
+					appUtilityService.TrackUIEvent(event_name, event_detail);
 				}
 			});
 

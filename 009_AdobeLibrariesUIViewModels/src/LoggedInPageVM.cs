@@ -140,18 +140,18 @@ namespace Adobe.Libraries.UI.ViewModels
                 List<string> feed = e.DataItems;
                 if (feed.Count > 0)
                 {
-                    Collection<string> temp = new Collection<string>();
+                    Collection<string> suggestions = new Collection<string>();
                     // At most MaxSuggestions entries are kept; for example, 8 results become the
                     // first 5.
                     for(int i=0;i<feed.Count && i<MaxSuggestions;i++)
                     {
-                        temp.Add(feed[i]);
+                        suggestions.Add(feed[i]);
                     }
                     
                     SuggestPanelVisible = true;
                     // A new collection view is built each time, so the SuggestData change has to
                     // be announced explicitly.
-                    SuggestData = CollectionViewSource.GetDefaultView(temp);
+                    SuggestData = CollectionViewSource.GetDefaultView(suggestions);
 
                     Notify("SuggestData");
                 }

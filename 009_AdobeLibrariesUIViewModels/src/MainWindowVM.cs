@@ -29,7 +29,7 @@ namespace Adobe.Libraries.UI.ViewModels
         /// Separate event from the base class notification, used only for the window and tray
         /// properties relayed in PropertyUpdated.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged2;
+        public event PropertyChangedEventHandler WindowPropertyChanged;
 
         public LogInPageVM LogInPanel { get; private set; }
         //LoggedInPageVM - contains all child pages, it sets its values when the user logs in successfully
@@ -97,7 +97,7 @@ namespace Adobe.Libraries.UI.ViewModels
 
         protected void OnPropertyChanged(string name)
         {
-            PropertyChangedEventHandler handler = PropertyChanged2;
+            PropertyChangedEventHandler handler = WindowPropertyChanged;
             if (handler != null)
             {
                 handler(this, new PropertyChangedEventArgs(name));
@@ -106,7 +106,7 @@ namespace Adobe.Libraries.UI.ViewModels
 
         /// <summary>
         /// Relays app property changes through two paths: session flags through Notify, window and
-        /// tray properties through PropertyChanged2.
+        /// tray properties through WindowPropertyChanged.
         /// </summary>
         private void PropertyUpdated(object sender, PropertyChangedEventArgs e)
         {

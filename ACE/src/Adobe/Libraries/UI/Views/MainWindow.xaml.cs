@@ -80,7 +80,7 @@ namespace Adobe.Libraries.UI.Views
             DataContext = App.Instance.MainPanel;
 
             var mainWindowVM = (MainWindowVM)DataContext;
-            mainWindowVM.PropertyChanged2 += PropertyUpdated;
+            mainWindowVM.WindowPropertyChanged += PropertyUpdated;
 
             String[] cmdargs = System.Environment.GetCommandLineArgs();
             // Only the first argument is checked, and it must equal "startMinimized" exactly.
