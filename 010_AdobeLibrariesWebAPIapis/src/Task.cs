@@ -204,8 +204,7 @@ namespace Adobe.Libraries.WebAPI.apis
 		{
             if ( !IsAborted )
             {
-            	IRestResponse response = _client.Execute( _request );
-            	return response;
+            	return _client.Execute( _request );
             }
 
             // Returns null when aborted, so callers must check before reading the response.

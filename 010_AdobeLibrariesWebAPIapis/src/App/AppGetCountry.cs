@@ -30,9 +30,9 @@ namespace Adobe.Libraries.WebAPI.apis.App
 			if ( response != null && response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK )
 			{
 				ResponseParser parser = new ResponseParser();
-				Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+				Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
-				countryCode = strResponse[ "countrycode" ] as string;
+				countryCode = jsonDictionary[ "countrycode" ] as string;
 			}
 
 			return countryCode;

@@ -49,15 +49,15 @@ namespace Adobe.Libraries.WebAPI.apis.App
 			if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK )
 			{
 				ResponseParser parser = new ResponseParser();
-				Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+				Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
 				AppSetClientResponse retResponse = new AppSetClientResponse();
 
 				// A "badges" value of another type becomes null, but a missing key throws; the
 				// "score" and "clientToken" casts throw on a missing key or a mismatched type.
-				retResponse.Badges = strResponse[ "badges" ] as List<BadgeInfo>;
-				retResponse.Score = (int)strResponse[ "score" ];
-				retResponse.ClientToken = (string)strResponse[ "clientToken" ];
+				retResponse.Badges = jsonDictionary[ "badges" ] as List<BadgeInfo>;
+				retResponse.Score = (int)jsonDictionary[ "score" ];
+				retResponse.ClientToken = (string)jsonDictionary[ "clientToken" ];
 
 				if ( _successHandler != null )
 				{

@@ -32,11 +32,11 @@ namespace Adobe.Libraries.WebAPI.apis.App
             if (response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK)
             {
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse(new StringReader(response.Content), null);
+                Dictionary<string, Object> jsonDictionary = parser.Parse(new StringReader(response.Content), null);
 
                 // This direct cast throws when "clientUserID" is present but not a string, and an
                 // absent key throws too.
-                String retResponse = (String)strResponse["clientUserID"];
+                String retResponse = (String)jsonDictionary["clientUserID"];
 
                 if ( _successHandler != null )
                 {

@@ -37,15 +37,15 @@ namespace Adobe.Libraries.WebAPI.apis.Comments
             if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
             {
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
                 
                 CommentsAddTaskResponse retResponse = new CommentsAddTaskResponse();
                 
                 // "badges" and "commented" become null when they hold another type, but a missing
                 // key throws. The "score" cast throws if the value is not a boxed int.
-                retResponse.Badges = strResponse[ "badges" ] as List<BadgeInfo>;
-                retResponse.Score = (int)strResponse[ "score" ];
-                retResponse.commentInfo = strResponse[ "commented" ] as CommentFeedItem;
+                retResponse.Badges = jsonDictionary[ "badges" ] as List<BadgeInfo>;
+                retResponse.Score = (int)jsonDictionary[ "score" ];
+                retResponse.commentInfo = jsonDictionary[ "commented" ] as CommentFeedItem;
 
                 _successHandler.Invoke( retResponse );
             }

@@ -37,10 +37,10 @@ namespace Adobe.Libraries.WebAPI.apis.Comments
 			if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
 			{
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
                 // The handler receives null when "commented" is absent or holds another type.
-                CommentFeedItem comment = strResponse["commented"] as CommentFeedItem;
+                CommentFeedItem comment = jsonDictionary["commented"] as CommentFeedItem;
 
 				_successHandler.Invoke( comment );
 			}

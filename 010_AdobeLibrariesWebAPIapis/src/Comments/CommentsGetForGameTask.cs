@@ -37,11 +37,11 @@ namespace Adobe.Libraries.WebAPI.apis.Comments
             if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
             {
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
                 
                 // Yields null when "comments" is not an IList of CommentFeedItem, and the handler
                 // receives that null.
-                IList<CommentFeedItem> httpResponse = strResponse[ "comments" ] as IList<CommentFeedItem>;
+                IList<CommentFeedItem> httpResponse = jsonDictionary[ "comments" ] as IList<CommentFeedItem>;
 
                 _successHandler.Invoke( httpResponse );
             }

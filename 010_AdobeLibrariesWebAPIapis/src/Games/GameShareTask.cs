@@ -35,13 +35,13 @@ namespace Adobe.Libraries.WebAPI.apis.Games
             if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
             {
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
                 ShareResponse retResponse = new ShareResponse();
-                retResponse.Badges = strResponse[ "badges" ] as List<BadgeInfo>;
+                retResponse.Badges = jsonDictionary[ "badges" ] as List<BadgeInfo>;
                 // Throws if "score" is missing or is not a boxed int, and then the handler is
                 // never called.
-                retResponse.Score = (int)strResponse[ "score" ];
+                retResponse.Score = (int)jsonDictionary[ "score" ];
 
                 if ( _successHandler != null )
                 {

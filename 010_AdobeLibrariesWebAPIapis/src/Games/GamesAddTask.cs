@@ -48,10 +48,10 @@ namespace Adobe.Libraries.WebAPI.apis.Games
 			if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
 			{
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 				
                 // The handler receives null when "game" is missing or holds another type.
-                GameObject game = strResponse["game"] as GameObject;
+                GameObject game = jsonDictionary["game"] as GameObject;
 
 				_successHandler.Invoke( game );
 			}

@@ -40,10 +40,10 @@ namespace Adobe.Libraries.WebAPI.apis.Games
 			if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK && _successHandler != null )
 			{
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
                 // Null when "gamestats" is absent or holds another type.
-                GameStats retResponse = strResponse["gamestats"] as GameStats;
+                GameStats retResponse = jsonDictionary["gamestats"] as GameStats;
 
 				_successHandler.Invoke( retResponse );
 			}

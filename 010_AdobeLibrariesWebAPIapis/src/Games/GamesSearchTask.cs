@@ -38,10 +38,10 @@ namespace Adobe.Libraries.WebAPI.apis.Games
 			{
 				ResponseParser parser = new ResponseParser();
 
-				Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+				Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
 				// Null is passed on when "hits" is not a list of GameObject.
-				IList<GameObject> results = strResponse["hits"] as IList<GameObject>;
+				IList<GameObject> results = jsonDictionary["hits"] as IList<GameObject>;
 				_successHandler.Invoke( results );
 			}
 		}

@@ -36,11 +36,11 @@ namespace Adobe.Libraries.WebAPI.apis.User
             if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK )
             {
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
                 
                 // Null when the user has no "usercomment" entry of the expected type, and that
                 // null is passed on.
-                CommentFeedItem retResponse = strResponse["usercomment"] as CommentFeedItem;
+                CommentFeedItem retResponse = jsonDictionary["usercomment"] as CommentFeedItem;
 
                 if ( _successHandler != null )
                 {

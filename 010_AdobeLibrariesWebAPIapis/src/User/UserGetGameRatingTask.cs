@@ -34,11 +34,11 @@ namespace Adobe.Libraries.WebAPI.apis.User
             if ( response.ResponseStatus == ResponseStatus.Completed && response.StatusCode == HttpStatusCode.OK )
             {
                 ResponseParser parser = new ResponseParser();
-                Dictionary<string, Object> strResponse = parser.Parse( new StringReader( response.Content ), null );
+                Dictionary<string, Object> jsonDictionary = parser.Parse( new StringReader( response.Content ), null );
 
                 // A missing or non-decimal rating falls back to 0, but a missing key still throws
                 // on lookup.
-                float retResponse = (float)(strResponse["userRating"] as decimal? ?? 0);
+                float retResponse = (float)(jsonDictionary["userRating"] as decimal? ?? 0);
 
                 if ( _successHandler != null )
                 {

@@ -96,8 +96,8 @@ namespace Adobe.Libraries.WebAPI.response
             // Identity transform when none is given, so the Transform(...) calls in the parsers
             // never need a null check.
             Transform = ((transform != null) ? transform : new Func<string, object, object>((string key, object value) => value));
-            bool flag = false;
-            while (!flag && jsonTextReader.Read())
+            bool done = false;
+            while (!done && jsonTextReader.Read())
             {
                 try
                 {
@@ -110,15 +110,15 @@ namespace Adobe.Libraries.WebAPI.response
                             dictionary = new Dictionary<string, object>();
                             break;
                         case JsonToken.EndObject:
-                            flag = true;
+                            done = true;
                             break;
                         case JsonToken.PropertyName:
                             {
-                                string text = jsonTextReader.Value as string;
+                                string propertyName = jsonTextReader.Value as string;
                                 // The parser is looked up and run before the assignment. A
                                 // repeated property name overwrites the earlier value, and the
                                 // last one wins.
-                                dictionary[text] = Transform(text, GetParserForProperty(text)(this, jsonTextReader));
+                                dictionary[propertyName] = Transform(propertyName, GetParserForProperty(propertyName)(this, jsonTextReader));
                                 break;
                             }
                         default:
@@ -303,48 +303,48 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             GameObject gameObject = new GameObject();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "id":
-                                    gameObject.Id = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Id = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "gameURL":
-                                    gameObject.GameURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.GameURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "iconURL":
-                                    gameObject.IconURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.IconURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "title":
-                                    gameObject.Title = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Title = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "longTitle":
-                                    gameObject.LongTitle = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.LongTitle = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "description":
-                                    gameObject.Description = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Description = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "screenshotURL":
-                                    gameObject.ScreenshotURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.ScreenshotURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publisherName":
-                                    gameObject.PublisherName = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherName = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publisherURL":
-                                    gameObject.PublisherURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publisherIconURL":
-                                    gameObject.PublisherIconURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherIconURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publisherDescription":
-                                    gameObject.PublisherDescription = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherDescription = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "averageRating":
                                     // Bypasses Transform and rounds to one decimal with decimal
@@ -353,25 +353,25 @@ namespace Adobe.Libraries.WebAPI.response
                                     gameObject.AverageRating = (double)Math.Round((ParseDecimal(jr) as decimal?) ?? 0m, 1);
                                     break;
                                 case "numRatings":
-                                    gameObject.NumRatings = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                    gameObject.NumRatings = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                     break;
                                 case "androidURL":
                                     // Value is read and offered to Transform but not stored on the
                                     // game. The key still has to be consumed so the reader stays
                                     // aligned.
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 case "price":
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 case "minOS":
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 case "genre":
-                                    gameObject.Genre = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Genre = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "category":
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 default:
                                     throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -379,7 +379,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -398,21 +398,21 @@ namespace Adobe.Libraries.WebAPI.response
             {
                 return null;
             }
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "rid":
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 case "time-ms":
-                                    Transform(text, ParseInteger(jr));
+                                    Transform(propertyName, ParseInteger(jr));
                                     break;
                                 default:
                                     jr.Skip();
@@ -421,7 +421,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -441,19 +441,19 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             GameObject gameObject = null;
-            bool flag = false;
+            bool done = false;
             string id = "";
-            while (!flag && jr.Read())
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "id":
-                                    id = (Transform(text, ParseString(jr)) as string);
+                                    id = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "fields":
                                     // The fields value must be an object, because the Id is
@@ -468,7 +468,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -487,25 +487,25 @@ namespace Adobe.Libraries.WebAPI.response
             {
                 return null;
             }
-            bool flag = false;
+            bool done = false;
             string result = "";
-            while (!flag && jr.Read())
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "id":
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 case "score":
-                                    Transform(text, ParseInteger(jr));
+                                    Transform(propertyName, ParseInteger(jr));
                                     break;
                                 case "suggestion":
-                                    result = (Transform(text, ParseString(jr)) as string);
+                                    result = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 default:
                                     jr.Skip();
@@ -514,7 +514,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -535,45 +535,45 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             GameObject gameObject = new GameObject();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "gameurl":
-                                    gameObject.GameURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.GameURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "iconurl":
-                                    gameObject.IconURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.IconURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "title":
-                                    gameObject.Title = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Title = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "longtitle":
-                                    gameObject.LongTitle = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.LongTitle = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "description":
-                                    gameObject.Description = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Description = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "screenshoturl":
-                                    gameObject.ScreenshotURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.ScreenshotURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publishername":
-                                    gameObject.PublisherName = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherName = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publisherurl":
-                                    gameObject.PublisherURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publishericonurl":
-                                    gameObject.PublisherIconURL = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherIconURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "publisherdescription":
-                                    gameObject.PublisherDescription = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.PublisherDescription = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "avgrating":
                                     // Same one-decimal banker's rounding as averageRating in
@@ -581,13 +581,13 @@ namespace Adobe.Libraries.WebAPI.response
                                     gameObject.AverageRating = (double)Math.Round((ParseDecimal(jr) as decimal?) ?? 0m, 1);
                                     break;
                                 case "numratings":
-                                    gameObject.NumRatings = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                    gameObject.NumRatings = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                     break;
                                 case "genre":
-                                    gameObject.Genre = (Transform(text, ParseString(jr)) as string);
+                                    gameObject.Genre = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "category":
-                                    Transform(text, ParseString(jr));
+                                    Transform(propertyName, ParseString(jr));
                                     break;
                                 default:
                                     jr.Skip();
@@ -596,7 +596,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -615,30 +615,30 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             UserFeedItem userFeedItem = new UserFeedItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "id":
-                                    userFeedItem.Id = (Transform(text, ParseString(jr)) as string);
+                                    userFeedItem.Id = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "name":
-                                    userFeedItem.Name = (Transform(text, ParseString(jr)) as string);
+                                    userFeedItem.Name = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "email":
-                                    userFeedItem.Email = (Transform(text, ParseString(jr)) as string);
+                                    userFeedItem.Email = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "avatarURL":
-                                    userFeedItem.AvatarURL = (Transform(text, ParseString(jr)) as string);
+                                    userFeedItem.AvatarURL = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "age":
-                                    userFeedItem.Age = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                    userFeedItem.Age = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                     break;
                                 case "country":
                                     // Country is stored without passing through Transform.
@@ -650,7 +650,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -669,18 +669,18 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             CommentFeedItem commentFeedItem = new CommentFeedItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "id":
-                                    commentFeedItem.Id = (Transform(text, ParseString(jr)) as string);
+                                    commentFeedItem.Id = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "gameID":
                                     // gameID is read only to advance the reader. It is neither
@@ -688,13 +688,13 @@ namespace Adobe.Libraries.WebAPI.response
                                     ParseString(jr);
                                     break;
                                 case "user":
-                                    commentFeedItem.User = (Transform(text, ParseUserObject(jr)) as UserFeedItem);
+                                    commentFeedItem.User = (Transform(propertyName, ParseUserObject(jr)) as UserFeedItem);
                                     break;
                                 case "userRating":
-                                    commentFeedItem.Rating = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                    commentFeedItem.Rating = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                     break;
                                 case "text":
-                                    commentFeedItem.Text = (Transform(text, ParseString(jr)) as string);
+                                    commentFeedItem.Text = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "timestamp":
                                     // A JSON null timestamp gives EPOCH. Unparsable text gives
@@ -707,7 +707,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -727,33 +727,33 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             SessionInfoItem sessionInfoItem = new SessionInfoItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "fid":
-                                    sessionInfoItem.fid = (Transform(text, ParseString(jr)) as string);
+                                    sessionInfoItem.fid = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "ftoken":
-                                    sessionInfoItem.ftoken = (Transform(text, ParseString(jr)) as string);
+                                    sessionInfoItem.ftoken = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "gid":
-                                    sessionInfoItem.gid = (Transform(text, ParseString(jr)) as string);
+                                    sessionInfoItem.gid = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "gtoken":
-                                    sessionInfoItem.gtoken = (Transform(text, ParseString(jr)) as string);
+                                    sessionInfoItem.gtoken = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "itoken":
-                                    sessionInfoItem.itoken = (Transform(text, ParseString(jr)) as string);
+                                    sessionInfoItem.itoken = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "sessionType":
-                                    sessionInfoItem.sessionType = (Transform(text, ParseString(jr)) as string);
+                                    sessionInfoItem.sessionType = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 default:
                                     throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -761,7 +761,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -779,31 +779,31 @@ namespace Adobe.Libraries.WebAPI.response
             {
                 return null;
             }
-            bool flag = false;
+            bool done = false;
             FriendFeedItem friendFeedItem = new FriendFeedItem();
-            while (!flag && jr.Read())
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "name":
-                                    friendFeedItem.Name = (Transform(text, ParseString(jr)) as string);
+                                    friendFeedItem.Name = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "first_name":
-                                    friendFeedItem.FirstName = (Transform(text, ParseString(jr)) as string);
+                                    friendFeedItem.FirstName = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "uid":
-                                    friendFeedItem.FbId = (Transform(text, ParseString(jr)) as string);
+                                    friendFeedItem.FbId = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "username":
-                                    friendFeedItem.FbUserName = (Transform(text, ParseString(jr)) as string);
+                                    friendFeedItem.FbUserName = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "pic":
-                                    friendFeedItem.ImageUrl = (Transform(text, ParseString(jr)) as string);
+                                    friendFeedItem.ImageUrl = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "is_app_user":
                                     // A missing or null is_app_user reads as false. The value does
@@ -811,7 +811,7 @@ namespace Adobe.Libraries.WebAPI.response
                                     friendFeedItem.IsPlayPanelUser = ((ParseBool(jr) as bool?) ?? false);
                                     break;
                                 case "current_location":
-                                    friendFeedItem.CurrentLocation = (Transform(text, ParseCurrentLocationStats(jr)) as FriendLocationFeedItem);
+                                    friendFeedItem.CurrentLocation = (Transform(propertyName, ParseCurrentLocationStats(jr)) as FriendLocationFeedItem);
                                     break;
                                 default:
                                     throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -819,7 +819,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -841,25 +841,25 @@ namespace Adobe.Libraries.WebAPI.response
                 friendLocationFeedItem.Country = "";
                 return friendLocationFeedItem;
             }
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "city":
-                                    friendLocationFeedItem.City = (Transform(text, ParseString(jr)) as string);
+                                    friendLocationFeedItem.City = (Transform(propertyName, ParseString(jr)) as string);
                                     if (friendLocationFeedItem.City == null)
                                     {
                                         friendLocationFeedItem.City = "";
                                     }
                                     break;
                                 case "country":
-                                    friendLocationFeedItem.Country = (Transform(text, ParseString(jr)) as string);
+                                    friendLocationFeedItem.Country = (Transform(propertyName, ParseString(jr)) as string);
                                     if (friendLocationFeedItem.Country == null)
                                     {
                                         friendLocationFeedItem.Country = "";
@@ -871,7 +871,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -888,28 +888,28 @@ namespace Adobe.Libraries.WebAPI.response
         private FriendProfileItem ParseGetProfileInfoObject(JsonReader jr)
         {
             FriendProfileItem friendProfileItem = new FriendProfileItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            switch (text)
+                            string propertyName = jr.Value as string;
+                            switch (propertyName)
                             {
                                 case "userstats":
-                                    friendProfileItem.friendStats = (Transform(text, ParseUserStats(jr)) as UserStatsItem);
+                                    friendProfileItem.friendStats = (Transform(propertyName, ParseUserStats(jr)) as UserStatsItem);
                                     break;
                                 case "bookmarkedgames":
                                     // The bookmarked games list is built by ParseList as
                                     // IList<GameFeedItem>. It is stored only if the value
                                     // Transform returns is a List<GameFeedItem>; otherwise the
                                     // field is null.
-                                    friendProfileItem.pinnedGames = (Transform(text, ParseFriendProfilePinnedGames(jr)) as List<GameFeedItem>);
+                                    friendProfileItem.pinnedGames = (Transform(propertyName, ParseFriendProfilePinnedGames(jr)) as List<GameFeedItem>);
                                     break;
                                 case "badges":
-                                    friendProfileItem.Badges = (Transform(text, ParseBadges(jr)) as List<BadgeInfo>);
+                                    friendProfileItem.Badges = (Transform(propertyName, ParseBadges(jr)) as List<BadgeInfo>);
                                     break;
                                 default:
                                     throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -919,7 +919,7 @@ namespace Adobe.Libraries.WebAPI.response
                     case JsonToken.StartObject:
                         break;
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -939,20 +939,20 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             PlayInfo playInfo = new PlayInfo();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "count":
-                                        playInfo.Count = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                        playInfo.Count = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                         continue;
                                     case "timestamp":
                                         playInfo.Timestamp = (ParseTimestamp(jr) as DateTime?) ?? EPOCH;
@@ -962,7 +962,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -981,30 +981,30 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             FeaturedInfo featuredInfo = new FeaturedInfo();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "rank":
-                                        featuredInfo.Rank = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                        featuredInfo.Rank = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                         continue;
                                     case "landingURL":
-                                        featuredInfo.LandingURL = (Transform(text, ParseString(jr)) as string);
+                                        featuredInfo.LandingURL = (Transform(propertyName, ParseString(jr)) as string);
                                         continue;
                                 }
                             }
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1023,15 +1023,15 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             BookmarkInfo bookmarkInfo = new BookmarkInfo();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text == "timestamp")
+                            string propertyName = jr.Value as string;
+                            if (propertyName == "timestamp")
                             {
                                 bookmarkInfo.Timestamp = ((ParseTimestamp(jr) as DateTime?) ?? EPOCH);
                                 break;
@@ -1039,7 +1039,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1055,20 +1055,20 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             PopularInfo popularInfo = new PopularInfo();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "count":
-                                        popularInfo.Count = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                        popularInfo.Count = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                         continue;
                                     case "timestamp":
                                         popularInfo.Timestamp = (ParseTimestamp(jr) as DateTime?) ?? EPOCH;
@@ -1078,7 +1078,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1098,20 +1098,20 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             TrendingInfo trendingInfo = new TrendingInfo();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "count":
-                                        trendingInfo.Count = (Transform(text, ParseInteger(jr)) as int?) ?? 0;
+                                        trendingInfo.Count = (Transform(propertyName, ParseInteger(jr)) as int?) ?? 0;
                                         continue;
                                     case "timestamp":
                                         trendingInfo.Timestamp = (ParseTimestamp(jr) as DateTime?) ?? EPOCH;
@@ -1121,7 +1121,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1140,33 +1140,33 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             LiveFeedItem liveFeedItem = new LiveFeedItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
+                            string propertyName = jr.Value as string;
                             // A property token always carries a string, so this branch is not
                             // expected to run.
-                            if (text == null)
+                            if (propertyName == null)
                             {
                                 continue;
                             }
-                            switch (text)
+                            switch (propertyName)
                             {
                                 case "timestamp":
                                     liveFeedItem.Timestamp = (ParseTimestamp(jr) as DateTime?) ?? EPOCH;
                                     break;
                                 case "game":
-                                    liveFeedItem.Game = (Transform(text, ParseGameObject(jr)) as GameObject);
+                                    liveFeedItem.Game = (Transform(propertyName, ParseGameObject(jr)) as GameObject);
                                     break;
                                 case "type":
-                                    liveFeedItem.Type = (Transform(text, ParseString(jr)) as string);
+                                    liveFeedItem.Type = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "user":
-                                    liveFeedItem.User = (Transform(text, ParseUserObject(jr)) as UserFeedItem);
+                                    liveFeedItem.User = (Transform(propertyName, ParseUserObject(jr)) as UserFeedItem);
                                     break;
                                 case "count":
                                     liveFeedItem.Count = (ParseInteger(jr) as int?) ?? 0;
@@ -1175,7 +1175,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1194,28 +1194,28 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             BadgeInfo badgeInfo = new BadgeInfo();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text == null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName == null)
                             {
                                 continue;
                             }
-                            switch (text)
+                            switch (propertyName)
                             {
                                 case "description":
-                                    badgeInfo.Description = (Transform(text, ParseString(jr)) as string);
+                                    badgeInfo.Description = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "iconURL":
-                                    badgeInfo.IconUrl = (Transform(text, ParseString(jr)) as string);
+                                    badgeInfo.IconUrl = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "name":
-                                    badgeInfo.Name = (Transform(text, ParseString(jr)) as string);
+                                    badgeInfo.Name = (Transform(propertyName, ParseString(jr)) as string);
                                     break;
                                 case "level":
                                     badgeInfo.Level = (ParseInteger(jr) as int?) ?? 0;
@@ -1224,7 +1224,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1244,17 +1244,17 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             GameStats gameStats = new GameStats();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "numRatings":
                                         gameStats.NumRatings = (ParseInteger(jr) as int?) ?? 0;
@@ -1270,7 +1270,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1290,17 +1290,17 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             UserStatsItem userStatsItem = new UserStatsItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "rCount":
                                         userStatsItem.Rated = (ParseInteger(jr) as int?) ?? 0;
@@ -1319,7 +1319,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1339,17 +1339,17 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             GameFeedItem gameFeedItem = new GameFeedItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "game":
                                         // The game goes through its own field-level Transform
@@ -1358,23 +1358,23 @@ namespace Adobe.Libraries.WebAPI.response
                                         gameFeedItem.Game = ParseGameObject(jr);
                                         continue;
                                     case "bookmarked":
-                                        gameFeedItem.Bookmark = (Transform(text, ParseBookmarkObject(jr)) as BookmarkInfo);
+                                        gameFeedItem.Bookmark = (Transform(propertyName, ParseBookmarkObject(jr)) as BookmarkInfo);
                                         continue;
                                     case "played":
-                                        gameFeedItem.Plays = (Transform(text, ParsePlayInfoObject(jr)) as PlayInfo);
+                                        gameFeedItem.Plays = (Transform(propertyName, ParsePlayInfoObject(jr)) as PlayInfo);
                                         continue;
                                     case "featured":
-                                        gameFeedItem.Featured = (Transform(text, ParseFeaturedObject(jr)) as FeaturedInfo);
+                                        gameFeedItem.Featured = (Transform(propertyName, ParseFeaturedObject(jr)) as FeaturedInfo);
                                         continue;
                                     case "popular":
-                                        gameFeedItem.Popular = (Transform(text, ParsePopularObject(jr)) as PopularInfo);
+                                        gameFeedItem.Popular = (Transform(propertyName, ParsePopularObject(jr)) as PopularInfo);
                                         continue;
                                 }
                             }
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1402,30 +1402,30 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             TrendingFeedItem trendingFeedItem = new TrendingFeedItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "game":
                                         trendingFeedItem.Game = ParseGameObject(jr);
                                         continue;
                                     case "trending":
-                                        trendingFeedItem.Trending = (Transform(text, ParseTrendingObject(jr)) as TrendingInfo);
+                                        trendingFeedItem.Trending = (Transform(propertyName, ParseTrendingObject(jr)) as TrendingInfo);
                                         continue;
                                 }
                             }
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1444,17 +1444,17 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             UserSettingItem userSettingItem = new UserSettingItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "allowAutomaticAdd":
                                         userSettingItem.AllowAutomaticAdd = ((ParseBool(jr) as bool?) ?? false);
@@ -1473,7 +1473,7 @@ namespace Adobe.Libraries.WebAPI.response
                             throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1505,17 +1505,17 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             IList<GameObject> hits = null;
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "found":
                                         ParseInteger(jr);
@@ -1535,7 +1535,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
@@ -1555,23 +1555,23 @@ namespace Adobe.Libraries.WebAPI.response
                 return null;
             }
             GameSuggestItem gameSuggestItem = new GameSuggestItem();
-            bool flag = false;
-            while (!flag && jr.Read())
+            bool done = false;
+            while (!done && jr.Read())
             {
                 switch (jr.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            string text = jr.Value as string;
-                            if (text != null)
+                            string propertyName = jr.Value as string;
+                            if (propertyName != null)
                             {
-                                switch (text)
+                                switch (propertyName)
                                 {
                                     case "found":
                                         ParseInteger(jr);
                                         continue;
                                     case "query":
-                                        gameSuggestItem.query = (Transform(text, ParseString(jr)) as string);
+                                        gameSuggestItem.query = (Transform(propertyName, ParseString(jr)) as string);
                                         continue;
                                     case "suggestions":
                                         // The result is assigned directly without Transform. Each
@@ -1585,7 +1585,7 @@ namespace Adobe.Libraries.WebAPI.response
                             break;
                         }
                     case JsonToken.EndObject:
-                        flag = true;
+                        done = true;
                         break;
                     default:
                         throw new InvalidDataException("Unexpected JSON token: " + jr.Value);
