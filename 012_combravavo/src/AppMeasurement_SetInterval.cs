@@ -19,39 +19,38 @@ namespace com.bravavo
 
 	    public static int setInterval(EventHandler handler, int intervalTime) 
         {
-            AppMeasurement_SetInterval.DispatcherTimer timer;
-            int retLen = 0;
+            DispatcherTimer timer;
+            int slot = 0;
 
-		    timer = new AppMeasurement_SetInterval.DispatcherTimer();
+		    timer = new DispatcherTimer();
             // The wrapper is kept in intervalHandlerList so clearInterval can unsubscribe this
             // exact delegate instance from Elapsed.
             ElapsedEventHandler convHandler = new ElapsedEventHandler( handler.Invoke );
 
-            timer.Interval = (double)intervalTime;
+            timer.Interval = intervalTime;
             timer.Elapsed += convHandler ;
             timer.Enabled = true;
-            retLen = 0;
 
             // The lists are shared by timer callbacks on pool threads, so slots are handed out
             // and cleared under one lock.
             lock (intervalList)
             {
-                for(retLen=0;retLen<intervalList.Count;retLen++)
+                for(slot=0;slot<intervalList.Count;slot++)
                 {
 				    // First free slot wins, so ids stay small: clearing id 2 of three makes the next
 				    // call return 2.
-				    if(intervalList[retLen] == null)
+				    if(intervalList[slot] == null)
                     {
-					    intervalList[retLen] = timer;
-					    intervalHandlerList[retLen] = convHandler;
-					    return retLen+1;
+					    intervalList[slot] = timer;
+					    intervalHandlerList[slot] = convHandler;
+					    return slot+1;
 				    }
 			    }
 
 			    intervalList.Add(timer);
 			    intervalHandlerList.Add(convHandler);
 
-			    return retLen+1;
+			    return slot+1;
             }
 	    }
 
@@ -62,7 +61,7 @@ namespace com.bravavo
             {
 			    intervalNum--;
 			    if(intervalList[intervalNum] != null) {
-                    AppMeasurement_SetInterval.DispatcherTimer tempTimer = (AppMeasurement_SetInterval.DispatcherTimer)intervalList[intervalNum];
+                    DispatcherTimer tempTimer = (DispatcherTimer)intervalList[intervalNum];
                     ElapsedEventHandler tempHandler = (ElapsedEventHandler)intervalHandlerList[intervalNum];
 
 				    // Slots are nulled before the timer is stopped, so clearing the same id twice does
