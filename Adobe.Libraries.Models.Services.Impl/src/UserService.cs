@@ -61,7 +61,7 @@ namespace Adobe.Libraries.Models.Services.Impl
         const string URLFacebookLoginAttempt = URLFacebook + "login.php?login_attempt";
         const string URLFacebookCreateAccount = URLFacebook + "r.php?";
         const string URLIMSFriendInvite = "?request=";
-        static string ResourceIMSAuthrorize = "ims/authorize/v1/";
+        static string ResourceIMSAuthorize = "ims/authorize/v1/";
         static string ResourceIMSLogout = "ims/logout/v1/";
 
         #endregion
@@ -108,7 +108,7 @@ namespace Adobe.Libraries.Models.Services.Impl
             {
                 case "FB":
                     _windowService.SetWindowTitle(Strings.FBSignIn);
-                    Uri urlFB = new Uri(AppEnvironment.IMSEnvEndpoint + ResourceIMSAuthrorize + "?client_id=" + AppEnvironment.IMSClientId
+                    Uri urlFB = new Uri(AppEnvironment.IMSEnvEndpoint + ResourceIMSAuthorize + "?client_id=" + AppEnvironment.IMSClientId
                         + "&scope=facebook,openid&locale=" + Strings.Culture.Name.Replace("-","_") + "&redirect_uri=" + UrlAuthLoginFB);
                     _windowService.Navigate(urlFB);
                     // KeepLoggedIn is set as soon as login starts, so the session is saved for
@@ -118,7 +118,7 @@ namespace Adobe.Libraries.Models.Services.Impl
                     break;
                 case "AI":
                     _windowService.SetWindowTitle(Strings.AISignIn);
-                    Uri urlAI = new Uri(AppEnvironment.IMSEnvEndpoint + ResourceIMSAuthrorize + "?client_id=" + AppEnvironment.IMSClientId
+                    Uri urlAI = new Uri(AppEnvironment.IMSEnvEndpoint + ResourceIMSAuthorize + "?client_id=" + AppEnvironment.IMSClientId
                         + "&scope=AdobeID,openid&locale=" + Strings.Culture.Name.Replace("-", "_") + "&redirect_uri=" + UrlAuthLoginAI);
                     _windowService.Navigate(urlAI);
                     AppPropertyService.Instance.KeepLoggedIn = true;
@@ -198,7 +198,7 @@ namespace Adobe.Libraries.Models.Services.Impl
         public void AttemptAutoLogin()
         {
             // Check if there is already a login session.
-            if ((((AuthInfo.Instance.Token != null) && (AuthInfo.Instance.Token.Length > 0)) && ((AuthInfo.Instance.UserID != null) && (AuthInfo.Instance.UserID.Length > 0))))
+            if (!string.IsNullOrEmpty(AuthInfo.Instance.Token) && !string.IsNullOrEmpty(AuthInfo.Instance.UserID))
             {
                 AppPropertyService.Instance.AutoLogin = true;
                 FetchInfo("auto", true);

@@ -22,7 +22,7 @@ namespace ACE.Core
         public static string UrlAuthLogoutCompleteFB = UrlAuth + "logoutCompleteFB";
         public static string UrlAuthLogoutComplete = UrlAuth + "logoutComplete/";
 
-        public static string ResourceIMSAuthrorize = "ims/authorize/v1/";
+        public static string ResourceIMSAuthorize = "ims/authorize/v1/";
         public static string ResourceIMSLogout = "ims/logout/v1/";
         /// <summary>
         /// Never assigned here, so it stays at default(DateTime) unless it is set elsewhere.

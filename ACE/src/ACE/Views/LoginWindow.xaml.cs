@@ -62,7 +62,7 @@ namespace ACE.Views
             this.Title = Strings.FBSignIn;
             // Culture names use a hyphen, as in "en-US", but the locale parameter is sent with an
             // underscore, as "en_US".
-            Uri url = new Uri(AppEnvironment.IMSEnvEndpoint + Constants.ResourceIMSAuthrorize +
+            Uri url = new Uri(AppEnvironment.IMSEnvEndpoint + Constants.ResourceIMSAuthorize +
                               "?client_id=" + AppEnvironment.IMSClientId + 
                               "&scope=facebook,openid&locale=" + Strings.Culture.Name.Replace("-", "_") + 
                               "&redirect_uri=" + Constants.UrlAuthLoginFB);
@@ -72,7 +72,7 @@ namespace ACE.Views
         public void loginWithAdobeID()
         {
             this.Title = Strings.AISignIn;
-            Uri url = new Uri(AppEnvironment.IMSEnvEndpoint + Constants.ResourceIMSAuthrorize +
+            Uri url = new Uri(AppEnvironment.IMSEnvEndpoint + Constants.ResourceIMSAuthorize +
                               "?client_id=" + AppEnvironment.IMSClientId +
                               "&scope=AdobeID,openid&locale=" + Strings.Culture.Name.Replace("-", "_") +
                               "&redirect_uri=" + Constants.UrlAuthLoginAI);
