@@ -402,12 +402,12 @@ namespace Adobe.Libraries.UI.ViewModels
             // Old slot-2 items are appended after the new ones, so they move toward later groups.
             // Their IsNew is cleared so they no longer show as new. Appending stops once the list
             // reaches 50.
-            for (int index1 = 2; index1 < discoverList.Length && newTrends.Count < availableItems; index1 += 4)
+            for (int i = 2; i < discoverList.Length && newTrends.Count < availableItems; i += 4)
             {
-                if (discoverList[index1] != null)
+                if (discoverList[i] != null)
                 {
-                    discoverList[index1].IsNew = false;
-                    newTrends.Add(discoverList[index1]);
+                    discoverList[i].IsNew = false;
+                    newTrends.Add(discoverList[i]);
                 }
             }
 
